@@ -227,7 +227,7 @@ namespace Spoids
                                         position,
                                         drawSize,
                                         false,
-                                        angle - XnaUtility.PIOVER2,
+                                        angle - XnaUtility.PiOver2,
                                         Color.White * flashAmount);
 
             // position and moveAngle are borrowed to draw each trail sample and must be restored
@@ -288,7 +288,7 @@ namespace Spoids
                                         position,
                                         drawSize,
                                         false,
-                                        angle - XnaUtility.PIOVER2,
+                                        angle - XnaUtility.PiOver2,
                                         color * (drawAlpha * dieingAlpha));
         }
     }

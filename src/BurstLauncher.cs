@@ -11,7 +11,7 @@ namespace Spoids
     /// </summary>
     class BurstLauncher : Tower
     {
-        private static float PI_OVER_TWO = XnaUtility.PIOVER2;
+        private static float PI_OVER_TWO = XnaUtility.PiOver2;
 
         static char[] descript = "Effective tower on ground\nunits. The foundation of\nany good defense.".ToCharArray();
 

@@ -10,7 +10,7 @@ namespace Spoids
         /// been made.
         /// </summary>
         NONE = -1, //just in case the comparison object hasn't been comparing anything, so this is like a null value
-        EQ = 0, // =
+        EQUAL = 0, // =
         LTEQ = 1, // <=
         GTEQ = 2, // >=
         GT = 3, // >

@@ -99,7 +99,7 @@ namespace Spoids
                     // Range is compared squared against rangeSquared to avoid a square root per
                     // enemy.
                     if (!enemies[enemyListIndex].isInvisible() && !enemies[enemyListIndex].flying && XnaUtility.squaredDistanceBetween(ref baseTile.center, ref enemies[enemyListIndex].position) < rangeSquared)
-                        if (priority == TurretPriority.CLOSEST_TO_END)
+                        if (priority == TurretPriority.CLOSEST_TO_EXIT)
                         {
                             bool inserted = false;
                             // Insertion sort: the new enemy goes before the first entry it beats,

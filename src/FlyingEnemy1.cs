@@ -40,7 +40,7 @@ namespace Spoids
             color = Color.White;
             size = 27f;
             halfSize = size * 0.5f;
-            armorTypeFlags = (int)ArmorTypes.Armor;
+            armorTypeFlags = (int)ArmorType.FLYING;
         }  // end constructor
 
         /// <summary>

@@ -645,7 +645,7 @@ namespace Spoids
                 // only on a turret base. If neither button is pressed, the priority switcher
                 // simply follows whether the selector is on a turret base.
                 if (Controller.getController1().buttonPressed(ControllerButton.BUY) &&
-                    this.selector.selectedTile().state.status == TileState.TileStatus.EMPTY)
+                    this.selector.selectedTile().state.status == TileState.TileStatus.FREE)
                 {
                     TurretManagement.state = TurretManagementState.BUYING;
                     this.buyMenuInterface.setActive(true);

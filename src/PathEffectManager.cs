@@ -202,7 +202,7 @@ namespace Spoids
                 // that was not in that call returns -1 and would index out of range.
                 pathColor = pathColors[drawPointsList.IndexOf(p.drawPoints)];
             }
-            if (pEId == PathEffectIdentifier.PathPeek)
+            if (pEId == PathEffectIdentifier.Peek)
             {
                 PathPeekEffect pPE = (PathPeekEffect)ObjectPool.getObject(typeof(PathPeekEffect));
                 pPE.init(p.drawPoints, pathColor, p.isFlightPath);

@@ -116,7 +116,7 @@ namespace Spoids
         {
             init(b);
             startIndex = 0;
-            if (axis == Axis.X)
+            if (axis == Axis.X_AXIS)
             {
                 // X waves step through column indices (theBoard[row][col]), so the last index is
                 // columns - 1.
@@ -210,9 +210,9 @@ namespace Spoids
                     b.triggeredNextStage = true;
                 }
                 //set alpha of effected tiles
-                if (direction == WaveEffectDirection.Positive) //positive means start from index, and apply effect to positive direction
+                if (direction == WaveEffectDirection.POSITIVE) //positive means start from index, and apply effect to positive direction
                 {
-                    if (effectAxis == Axis.X)
+                    if (effectAxis == Axis.X_AXIS)
                     {
                         handlePositiveXWaveAlphaSetting(b);
                     }
@@ -223,7 +223,7 @@ namespace Spoids
                 }
                 else //Negative means start at end and add threshold as loop proceeds
                 {
-                    if (effectAxis == Axis.X)
+                    if (effectAxis == Axis.X_AXIS)
                     {
                         handleNegativeXWaveAlphaSetting(b);
                     }

@@ -11,7 +11,7 @@ namespace Spoids
     /// </summary>
     class PulseLaser : Tower
     {
-        private static float PI_OVER_TWO = XnaUtility.PIOVER2;
+        private static float PI_OVER_TWO = XnaUtility.PiOver2;
         
         private static float recoilDistance = 0.5f;
         private static float recoilTime = 50.0f;

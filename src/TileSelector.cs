@@ -268,7 +268,7 @@ namespace Spoids
 
             // In ordinary mode, key or joystick moves keep the system mouse on the tile, so a
             // later mouse move starts from there.
-            if (lastMovedByMouse == false && TurretManagement.state == TurretManagementState.ORDINARY)
+            if (lastMovedByMouse == false && TurretManagement.state == TurretManagementState.MOVEMENT)
             {
                 setMouseToTileLocation();
             }

@@ -8,7 +8,7 @@ namespace Spoids
         /// <summary>
         /// Listed in the order the values are numbered.
         /// </summary>
-        WAVE = 0,
+        WAVE_NUM = 0,
         HEALTH = 1,
         TIMER_NUM = 2,
         TIMER_VAL = 3,

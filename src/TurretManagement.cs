@@ -175,8 +175,4 @@ namespace Spoids
         }
     }
 
-    enum TurretManagementState
-    {
-        MOVEMENT, BUY_UPGRADES,
-    }
 }

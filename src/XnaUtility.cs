@@ -1106,7 +1106,8 @@ namespace Spoids
             return new Vector3(x, y, 0);
         }
 
-        static float TWO_PI = (float)Math.PI * 2;
+        public static float TWO_PI = (float)Math.PI * 2;
+        public const float PiOver2 = (float)(Math.PI / 2);
         
         /// <summary>
         /// Angle from a to b in radians, shifted from Atan2's -π..π into 0..2π.
