@@ -85,16 +85,11 @@ namespace Spoids
 		}
 
 		/// <summary>
-		/// Stops the loader threads and marks the pool ready; from here getObject pops pooled
-		/// instances and returnObject keeps them.
+		/// Marks the pool ready, leaving the background loader threads parked; from here getObject
+		/// pops pooled instances and returnObject keeps them.
 		/// </summary>
 		public static void init(bool allowedToGrow)
 		{
-			for (int i = 0; i < NUM_THREADS; i++)
-			{
-				loadingThreads[i].Abort();
-			}
-
 			dynamicallyGrowing = allowedToGrow;
 
 			// this is done in order to make adding/removing particles to the list (SLOW) be quicker because of not

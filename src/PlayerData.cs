@@ -68,7 +68,7 @@ namespace Spoids
     /// </summary>
     static class PlayerData
     {
-        static readonly string saveFileName = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\My Games\\Spoids\\" + "playerData.spdsav";
+        static readonly string saveFileName = Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/My Games/Spoids/" + "playerData.spdsav";
 
         private static List<LevelSaveInfo> dataList = new List<LevelSaveInfo>(9);//8 levels, 1 infintie mode
         private static Thread workThread;

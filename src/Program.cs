@@ -21,8 +21,8 @@ namespace Spoids
 
             // The save folder is created only after the migration check, which skips itself when
             // this folder already exists.
-            if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\My Games\\Spoids"))
-                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\My Games\\Spoids");
+            if (!Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/My Games/Spoids"))
+                Directory.CreateDirectory(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/My Games/Spoids");
                 
             try
             {
@@ -67,7 +67,7 @@ namespace Spoids
                 String[] lines = { e.Source, Program.FlattenException(e) };
                 // Slashes, spaces and colons from the local date and time format are replaced so
                 // the name is a valid file name; crashes in the same minute share it.
-                String fileName = Directory.GetCurrentDirectory().ToString() + "\\ErrorLogs\\" + DateTime.Now.ToShortDateString().Replace("/", "-") + "-" +
+                String fileName = Directory.GetCurrentDirectory().ToString() + "/ErrorLogs/" + DateTime.Now.ToShortDateString().Replace("/", "-") + "-" +
                                                                      DateTime.Now.ToShortTimeString().Replace("/", "-").Replace(" ", "").Replace(":", "-") + ".txt";
                 // Any failure here, such as a missing ErrorLogs folder, is swallowed so logging
                 // never hides the original error.
@@ -129,7 +129,7 @@ namespace Spoids
 
         private static void userFileMigrationCheck()
         {
-            if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "\\My Games\\Spoids"))
+            if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/My Games/Spoids"))
                 return;
 
             bool oldSettingsExist = false;

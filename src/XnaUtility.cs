@@ -529,18 +529,16 @@ namespace Spoids
         }
 
         /// <summary>
-        /// Starts the render thread, which waits until drawAll. sb, gv and gameObject must be set
-        /// before the first drawAll, and gameObject must be a SpoidsGame because the loop casts it.
+        /// Sets up the render signals; drawAll draws the queued frame on the game thread. sb, gv and
+        /// gameObject must be set before the first drawAll, and gameObject must be a SpoidsGame
+        /// because the loop casts it.
         /// </summary>
         public static void setGraphicsManager(GraphicsDeviceManager manager)
         {
             gvm = manager;
-            renderThread = new Thread(drawAllThreaded);
-            // Background so the render loop, which never exits, does not keep the process alive.
-            renderThread.IsBackground = true;
             renderStartSignal = new AutoResetEvent(false);
-            renderWaitSignal = new AutoResetEvent(false);
-            renderThread.Start();
+            // Set so the first wait on renderWaitSignal returns before any frame has been rendered.
+            renderWaitSignal = new AutoResetEvent(true);
         }
 
         public static void setContentManager(ContentManager c)
@@ -936,24 +934,20 @@ namespace Spoids
             frameNumber++;
                         
             renderStartSignal.Set();
+            drawAllThreaded();
         }
 
         /// <summary>
-        /// Render loop on its own thread. It waits for drawAll, draws the queued render targets and
-        /// then the screen queue, resets the queues and signals renderWaitSignal.
+        /// Render pass, run by drawAll on the game thread (MonoGame draws only there). It draws the
+        /// queued render targets and then the screen queue, resets the queues and signals
+        /// renderWaitSignal.
         /// </summary>
         public static void drawAllThreaded()
         {
             //will change viewport and projection matrix for certain drawinfos
 
-
-            Thread.CurrentThread.Priority = ThreadPriority.AboveNormal;
-            // Set once before the loop so the first wait on renderWaitSignal returns before any
-            // frame has been rendered.
-            renderWaitSignal.Set();
-            while (true)
+            while (renderStartSignal.WaitOne(0))
             {
-                renderStartSignal.WaitOne();
                 numTextureChanges = 0;
                 debugFunctionCallCount = 0;
                 // Stores the live cursor into whichever pool was active, so availableDrawInfoIndex
