@@ -253,6 +253,7 @@ namespace Spoids
 
         private void commitChange()
         {
+            GameSettings.save();
         }
     }
 }

@@ -20,6 +20,7 @@ namespace Spoids
 
         public SpoidsGame()
         {
+            GameSettings.load();
             graphics = new GraphicsDeviceManager(this);
             graphics.PreferredBackBufferWidth = GameSettings.windowWidth;
             graphics.PreferredBackBufferHeight = GameSettings.windowHeight;
