@@ -2,7 +2,7 @@ using System; using System.Collections.Generic; using System.Linq; using System.
 namespace Spoids{
 	internal class LeaderBoardsConnection{
 		/*These are the password and such for the sql server*/
-		private const string server = "203.0.113.10";
+		private static readonly string server = Environment.GetEnvironmentVariable("SPOIDS_LEADERBOARD_SERVER") ?? "203.0.113.10";
 		private const string user = "<db-user>";
 		private const string pass = "<db-password>";
 		private const string dataBase = "scores";
