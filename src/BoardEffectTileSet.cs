@@ -1,17 +1,38 @@
-// SKELETON: declared for the build; to be written for real.
-using System;
 using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace Spoids
 {
+    /// <summary>
+    /// The tiles one stage of a RadialBoardEffect lights. Sets are pooled, so init empties the list
+    /// before reuse.
+    /// </summary>
     class BoardEffectTileSet
     {
-        public BoardEffectTileSet() { }
-        public void init() { }
-        public void Add(Tile t) { }
-        public Tile At(int i) { return null; }
-        public int Count() { return 0; }
+        private List<Tile> tiles;
+
+        public BoardEffectTileSet()
+        {
+            tiles = new List<Tile>(100);
+        }
+
+        public void init()
+        {
+            tiles.Clear();
+        }
+
+        public void Add(Tile t)
+        {
+            tiles.Add(t);
+        }
+
+        public Tile At(int i)
+        {
+            return tiles[i];
+        }
+
+        public int Count()
+        {
+            return tiles.Count;
+        }
     }
 }

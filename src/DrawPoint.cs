@@ -1,16 +1,22 @@
-// SKELETON: declared for the build; to be written for real.
-using System;
-using System.Collections.Generic;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
 
 namespace Spoids
 {
+    /// <summary>
+    /// A point along a path with the direction of travel there; the path effects copy it, change
+    /// alpha and write it back.
+    /// </summary>
     struct DrawPoint
     {
         public Vector2 center;
         public float angle;
         public float alpha;
-        public DrawPoint(Vector2 center, float angle) { this.center = center; this.angle = angle; this.alpha = 1f; }
+
+        public DrawPoint(Vector2 center, float angle)
+        {
+            this.center = center;
+            this.angle = angle;
+            this.alpha = 1f;
+        }
     }
 }
