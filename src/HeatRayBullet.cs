@@ -32,7 +32,8 @@ namespace Spoids
 
         /// <summary>
         /// heat runs from about -0.25 (cold) to 1.25 (hot); it is clamped to 0..1 for the tint.
-        /// The slice spawns no further bullets, so the shared array b is not kept.
+        /// The slice spawns no further bullets, so the shared array b is not kept, and the tint
+        /// comes from heat alone, so level is not used.
         /// </summary>
         public void init(Tower firedFrom, Enemy target, Enemy[] enemies, Bullet[] b, Vector2 start, Vector2 end, int damage, int level, float heat)
         {

@@ -85,7 +85,7 @@ namespace Spoids.Tests
             ui.update(200);
             Assert.InRange(WarningOverlaysUI.focusBrightness, 0.01f, 0.99f);
 
-            PlayingGame.numEnemies = 0;
+            PlayingGame.enemiesStart = PlayingGame.numEnemies = 0;
             ui.update(16);
             Assert.Empty(WarningOverlaysUI.warningEnemies);
             Assert.Equal(1f, WarningOverlaysUI.focusBrightness);
