@@ -8,49 +8,7 @@ using Xunit;
 
 namespace Spoids.Tests
 {
-    /// <summary>
-    /// Board and Tile need a graphics device (Board makes a render target) and the sprite sheets
-    /// (Tile looks up its image), so this opens a bare game window once and loads the sheets the
-    /// way the start-up does. Image keeps its textures process-wide.
-    /// </summary>
-    public class GraphicsFixture : IDisposable
-    {
-        class BareGame : Game
-        {
-            public GraphicsDeviceManager graphics;
-
-            public BareGame()
-            {
-                graphics = new GraphicsDeviceManager(this);
-                Content.RootDirectory = "Content";
-            }
-        }
-
-        BareGame game;
-
-        public GraphicsFixture()
-        {
-            game = new BareGame();
-            game.RunOneFrame();
-            XnaUtility.setGraphicsDevice(game.GraphicsDevice);
-            XnaUtility.setGraphicsManager(game.graphics);
-            XnaUtility.refreshWindowMode();
-            Image.setContentManager(game.Content);
-            SpriteSheetLoader.loadSheetsAndData();
-        }
-
-        public void Dispose()
-        {
-            game.Dispose();
-        }
-    }
-
-    [CollectionDefinition("Graphics")]
-    public class GraphicsCollection : ICollectionFixture<GraphicsFixture>
-    {
-    }
-
-    [Collection("Graphics")]
+    [Collection("game")]
     public class LevelTests
     {
         static Board newBoard()
