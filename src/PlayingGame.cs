@@ -22,18 +22,19 @@ namespace Spoids
         private static PlayingGame instance;
 
         /// <summary>
-        /// Objective stage lengths in milliseconds, one row of three per level index. Level index 7
-        /// has no timer ("--:--"), so its stages never run out; it ends when the waves are cleared.
+        /// Objective stage lengths in milliseconds, one row of three per level index; each row adds
+        /// up to about the time the level's waves take to be sent. Level index 7 has no timer
+        /// ("--:--"), so its stages never run out; it ends when the waves are cleared.
         /// </summary>
         private static int[][] stageTimes = new int[][]
         {
-            new int[] { 60000, 90000, 120000 },
-            new int[] { 90000, 90000, 120000 },
-            new int[] { 90000, 120000, 120000 },
-            new int[] { 120000, 120000, 150000 },
-            new int[] { 120000, 150000, 150000 },
-            new int[] { 150000, 150000, 180000 },
-            new int[] { 150000, 180000, 180000 },
+            new int[] { 60000, 90000, 100000 },
+            new int[] { 70000, 90000, 90000 },
+            new int[] { 80000, 90000, 90000 },
+            new int[] { 90000, 90000, 105000 },
+            new int[] { 90000, 100000, 110000 },
+            new int[] { 100000, 100000, 110000 },
+            new int[] { 120000, 120000, 130000 },
             new int[] { int.MaxValue / 2, int.MaxValue / 2, int.MaxValue / 2 },
         };
 
@@ -53,9 +54,7 @@ namespace Spoids
         private List<KillText> killTexts;
 
         private int levelIndex;
-        private Level level;
         private Board board;
-        private Dictionary<string, Path> pathMap;
         private TileSelector selector;
         private InGameAudioWarnings inGameAudioWarnings;
         private RenderTarget2D boardTarget;
@@ -108,12 +107,12 @@ namespace Spoids
             // Before InGameUI.init, which snapshots money and health.
             Player.reset();
 
-            level = new Level("Content/Levels/", "level" + Player.getLevelPlaying() + ".xml");
+            Level level = new Level("Content/Levels/", "level" + Player.getLevelPlaying() + ".xml");
             board = new Board(28, 20, new Vector2(Board.LEFT_EDGE, Board.BOTTOM_EDGE), Board.TILE_SIZE);
             board.load(level.folder + level.boardFile);
             Tile.setLevel(levelIndex);
 
-            pathMap = new Dictionary<string, Path>();
+            Dictionary<string, Path> pathMap = new Dictionary<string, Path>();
             List<Path> paths = new List<Path>();
             foreach (string name in level.paths)
             {

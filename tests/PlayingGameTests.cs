@@ -1,0 +1,196 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Xunit;
+
+namespace Spoids.Tests
+{
+    [Collection("game")]
+    public class PlayingGameTests
+    {
+        /// <summary>
+        /// A bullet that fires one finished bullet the first time it updates.
+        /// </summary>
+        class SplittingBullet : Bullet
+        {
+            internal Bullet[] bullets;
+            public override void update(int miliseconds)
+            {
+                if (bullets != null)
+                {
+                    bullets[PlayingGame.numBullets++] = new Bullet { dead = true };
+                    bullets = null;
+                }
+            }
+        }
+
+        static PlayingGame game;
+
+        /// <summary>
+        /// Builds mission n the way the level selection does, with the first wave held back.
+        /// </summary>
+        static PlayingGame start(int n, bool unlimited = false)
+        {
+            Player.setLevelPlaying(n);
+            game = PlayingGame.getInstance();
+            game.unlimitedMode = unlimited;
+            game.reset();
+            game.waveDispatcher.waitTimeBetweenWavesTimer = -10000000;
+            return game;
+        }
+
+        static T field<T>(string name)
+        {
+            return (T)typeof(PlayingGame).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+        }
+
+        static Path path()
+        {
+            Level level = game.waveDispatcher.level;
+            return new Path(level.folder + level.paths[0], Board.getInstance());
+        }
+
+        /// <summary>
+        /// Puts an enemy into the ring as WaveDispatcher does: ground ones before the start,
+        /// fliers after the end.
+        /// </summary>
+        static Enemy send(string type)
+        {
+            Enemy e = game.waveDispatcher.getNewEnemy(type, 1, path());
+            Enemy[] enemies = field<Enemy[]>("enemies");
+            if (e.flying)
+                enemies[PlayingGame.enemiesEnd = (PlayingGame.enemiesEnd + 1) & 1023] = e;
+            else
+                enemies[PlayingGame.enemiesStart = (PlayingGame.enemiesStart + 1023) & 1023] = e;
+            PlayingGame.numEnemies++;
+            e.start();
+            return e;
+        }
+
+        static List<Enemy> ring()
+        {
+            Enemy[] enemies = field<Enemy[]>("enemies");
+            return Enumerable.Range(0, PlayingGame.numEnemies).Select(i => enemies[(PlayingGame.enemiesStart + i) & 1023]).ToList();
+        }
+
+        static void runUntil(System.Func<bool> condition)
+        {
+            for (int i = 0; i < 20000 && !condition(); i++)
+                game.update(16);
+            Assert.True(condition());
+        }
+
+        [Fact]
+        public void EnemyThatReachesTheEndCostsHealthAndLeavesTheRing()
+        {
+            start(1);
+            Enemy e = send("GroundEnemy1");
+            runUntil(() => PlayingGame.numEnemies == 0);
+            Assert.Equal(Player.MAX_HEALTH - e.getDamageToPlayerHealth(), Player.getHealth());
+            Assert.Equal(PlayingGame.enemiesStart, (PlayingGame.enemiesEnd + 1) & 1023);
+            Assert.Equal(0, Player.getNumKills());
+        }
+
+        [Fact]
+        public void TowerKillPaysTheEnemysCashOnce()
+        {
+            start(1);
+            Tile nearStart = Board.getInstance().theBoard().SelectMany(row => row)
+                .Where(t => t.state.status == TileState.TileStatus.FREE)
+                .OrderBy(t => Microsoft.Xna.Framework.Vector2.Distance(t.center, path().getStart().center)).First();
+            PulseLaser tower = new PulseLaser();
+            tower.init(nearStart, field<Enemy[]>("enemies"), field<Bullet[]>("bullets"));
+            field<List<Tower>>("turrets").Add(tower);
+            Enemy e = send("LittleEnemy");
+
+            runUntil(() => e.haveAccountedForDeath());
+            Assert.Equal(350 + e.getCashForKilling(), Player.getMoney());
+            Assert.Equal(1, Player.getNumKills());
+            Assert.Equal(1, tower.getKills());
+            Assert.Contains(field<List<KillText>>("killTexts"), k => k.text == "+" + e.getCashForKilling());
+            // the dead enemy fades, then leaves the ring; its pay is not counted again
+            runUntil(() => PlayingGame.numEnemies == 0);
+            Assert.Equal(350 + e.getCashForKilling(), Player.getMoney());
+        }
+
+        [Fact]
+        public void FinishedBulletsAreRemovedIncludingThoseFiredThisFrame()
+        {
+            start(1);
+            Bullet[] bullets = field<Bullet[]>("bullets");
+            Bullet delayed = new Bullet { dead = true, delayDisposal = true };
+            SplittingBullet splitter = new SplittingBullet { bullets = bullets };
+            bullets[0] = new Bullet { dead = true };
+            bullets[1] = delayed;
+            bullets[2] = splitter;
+            PlayingGame.numBullets = 3;
+
+            game.update(16);
+            Assert.Equal(2, PlayingGame.numBullets);
+            Assert.Equal(new Bullet[] { splitter, delayed }, bullets.Take(2));
+        }
+
+        [Fact]
+        public void RingKeepsItsOrderAcrossTheWrapAsEnemiesComeAndGo()
+        {
+            start(1);
+            Enemy ground1 = send("LittleEnemy"), ground2 = send("GroundEnemy1"), ground3 = send("LittleEnemy");
+            Enemy flier1 = send("FlyingEnemy1"), flier2 = send("FlyingEnemy2");
+            Assert.Equal(new[] { ground3, ground2, ground1, flier1, flier2 }, ring());
+            Assert.Equal(1021, PlayingGame.enemiesStart);
+
+            ground2.subtractHealth(100000);
+            flier1.subtractHealth(100000);
+            runUntil(() => PlayingGame.numEnemies == 3);
+            Assert.Equal(new[] { ground3, ground1, flier2 }, ring());
+            Assert.Equal((PlayingGame.enemiesStart + 2) & 1023, PlayingGame.enemiesEnd);
+
+            Enemy flier3 = send("FlyingEnemy3");
+            Assert.Equal(new[] { ground3, ground1, flier2, flier3 }, ring());
+        }
+
+        [Fact]
+        public void LosingAfterAnObjectiveEndsTheMissionAsAPartialCompletion()
+        {
+            start(1);
+            EvacuationTimer.update(true, 60000);
+            Player.removeHealth(Player.MAX_HEALTH);
+            game.update(16);
+
+            Assert.True(Player.didLose());
+            Assert.False(game.sendingSpoids());
+            Assert.True(game.playLevelPartialCompletionTransmission);
+            Assert.False(game.playLevelFullCompletionTransmission);
+
+            // the play-field has stopped
+            Enemy e = send("LittleEnemy");
+            game.update(16);
+            Assert.Equal(path().getStart().center, e.center());
+        }
+
+        [Fact]
+        public void OutlastingTheTimerWinsTheMission()
+        {
+            start(2);
+            for (int stage = 1; stage <= 3; stage++)
+            {
+                Assert.True(game.sendingSpoids());
+                EvacuationTimer.update(true, 1000000);
+                game.update(16);
+            }
+            Assert.False(game.sendingSpoids());
+            Assert.True(game.playLevelFullCompletionTransmission);
+            Assert.False(Player.didLose());
+        }
+
+        [Fact]
+        public void UnlimitedModeGoesOnAfterTheTimerIsDone()
+        {
+            start(1, true);
+            EvacuationTimer.setDone();
+            game.update(16);
+            Assert.True(game.sendingSpoids());
+            Assert.False(game.playLevelFullCompletionTransmission);
+        }
+    }
+}
