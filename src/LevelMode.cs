@@ -1,11 +1,9 @@
-// SKELETON: declared for the build; to be written for real.
-using System;
-using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-
 namespace Spoids
 {
+    /// <summary>
+    /// The two ways to play a mission, in the order LevelModeMenuItem lists its choices, so
+    /// (int)LevelMode.X compares with that item's getItemValue().
+    /// </summary>
     enum LevelMode
     {
         UNLIMITED = 0,

@@ -20,6 +20,12 @@ namespace Spoids
             lockMove = 0f;
         }
 
+        public override bool isMouseHoveringOver(Vector2 drawLocation, Vector2 mouseLocation)
+        {
+            return mouseLocation.X >= drawLocation.X && mouseLocation.X <= drawLocation.X + width &&
+                mouseLocation.Y >= drawLocation.Y - height && mouseLocation.Y <= drawLocation.Y;
+        }
+
         public override void draw(Vector2 pos, Color c)
         {
             // Blends toward MidnightBlue and scales by alpha, so a fading item darkens as well as

@@ -1,11 +1,9 @@
-// SKELETON: declared for the build; to be written for real.
-using System;
-using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-
 namespace Spoids
 {
+    /// <summary>
+    /// The inbox tabs, in the order they are added to the tab menu, so (int)MessageTabType.X is
+    /// the tab's index there.
+    /// </summary>
     enum MessageTabType
     {
         MISSION_MESSAGES = 0,
