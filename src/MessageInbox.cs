@@ -1423,7 +1423,7 @@ namespace Spoids
                 }
                 LevelSelection.autoPlay = false;
                 currentMessage.opened = LevelSaveInfo.OPENED;
-                changedMessage = true;
+                changedMessage = false;
                 raisePlanetAlpha = true;
                 raiseTextAlpha = true;
                 nextMessageToOutput = currentMessageToOutput = currentMessage.message;

@@ -12,7 +12,7 @@ namespace Spoids
         private bool raiseGlow;
         private float glowAlpha = 1f;
 
-        private static char[] text = "This mission is not in the demo.\n\nGet the full game to play it.".ToCharArray();
+        private static char[] text = "This mission is not\nin the demo. Get the\nfull game to play it.".ToCharArray();
         private static char[] okText = "Ok".ToCharArray();
 
         public PurchaseGameMenuItem()
