@@ -27,6 +27,8 @@ namespace Spoids
             MedalVisuals.init();
             EvacuationTimer.loadTimerNames();
             XACTAudio.init();
+            XACTAudio.setSoundVolume(GameSettings.soundVolume);
+            XACTAudio.setMusicVolume(GameSettings.musicVolume);
         }
 
         public static void start()
@@ -80,6 +82,17 @@ namespace Spoids
             ObjectPool.init();
             ParticleEffectManager.init();
 
+            // Songs load before any sound plays, so each one gets a fresh player source.
+            for (int i = 1; i <= 9; i++)
+            {
+                if (i <= 8)
+                {
+                    Music.load("XACT/VisualizedSound/MissionMessages/Level" + i + "MissionMessage");
+                    Music.load("XACT/VisualizedSound/ReplyMessages/Level" + i + "ReplyMessage");
+                }
+                Music.load("XACT/VisualizedSound/IntelMessages/Level" + i + "IntelMessage");
+                VideoPlayback.load("IntelVideos/IntelVideo" + i);
+            }
             TransmissionTriggerSystem.init();
             MessageServer.loadMessagesTextData();
             PlayerData.loadPlayerData();

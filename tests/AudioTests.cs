@@ -10,13 +10,11 @@ using Xunit;
 
 namespace Spoids.Tests
 {
-    // OpenAL needs a device: run with ALSOFT_DRIVERS=null where there is none.
+    // OpenAL needs a device: run with ALSOFT_DRIVERS=null where there is none. The started game
+    // has run XACTAudio.init.
+    [Collection("game")]
     public class AudioTests
     {
-        static AudioTests()
-        {
-            XACTAudio.init();
-        }
 
         [Fact]
         public void CueIsPlayedThroughXactAudioAndStopped()
