@@ -16,7 +16,7 @@ namespace Spoids
         private bool raiseGlow;
         private float glowAlpha = 1f;
 
-        private static char[] text = " You have unread messages!\n\nCannot Deploy.".ToCharArray();
+        protected char[] text = " You have unread messages!\n\nCannot Deploy.".ToCharArray();
         private static char[] okText = "Ok".ToCharArray();
         public UnreadMessageWindowMenuItem()
         {
