@@ -6,7 +6,7 @@ using Xunit;
 namespace Spoids.Tests
 {
     [Collection("game")]
-    public class PlayingGameTests
+    public class PlayingGameTests : System.IDisposable
     {
         /// <summary>
         /// A bullet that fires one finished bullet the first time it updates.
@@ -37,6 +37,16 @@ namespace Spoids.Tests
             game.reset();
             game.waveDispatcher.waitTimeBetweenWavesTimer = -10000000;
             return game;
+        }
+
+        /// <summary>
+        /// A transmission may have started and dimmed the other sounds: leave them as found.
+        /// </summary>
+        public void Dispose()
+        {
+            Music.stop();
+            SoundControl.normalizeInGameAudio();
+            SoundControl.update(1000);
         }
 
         static T field<T>(string name)
