@@ -1,11 +1,9 @@
-// SKELETON: declared for the build; to be written for real.
-using System;
-using System.Collections.Generic;
-using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Graphics;
-
 namespace Spoids
 {
+    /// <summary>
+    /// The lock objects shared by the threads that add bullets, enemies, particles and pooled
+    /// objects, one object each so that nested locks stay distinct.
+    /// </summary>
     static class ThreadLocks
     {
         public static readonly object bulletsLock = new object();
