@@ -362,13 +362,14 @@ namespace Spoids
         }
 
         /// <summary>
-        /// The one place a mission ends: the play-field stops and the in-game menus close. The
-        /// results that follow are not part of this state yet.
+        /// The one place a mission ends: the play-field stops, the in-game menus close and the
+        /// results go over this state.
         /// </summary>
         private void endMission()
         {
             gameOver = true;
             inGameUI.setGameComplete(true);
+            gameStates.Add(new ResultsScreen(levelIndex, unlimitedMode, boardTarget, turrets));
         }
 
         public override void draw(int milliseconds)

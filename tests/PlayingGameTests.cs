@@ -40,10 +40,12 @@ namespace Spoids.Tests
         }
 
         /// <summary>
-        /// A transmission may have started and dimmed the other sounds: leave them as found.
+        /// A transmission may have started and dimmed the other sounds, and an ended mission has
+        /// put its results on the stack: leave them as found.
         /// </summary>
         public void Dispose()
         {
+            Screens.all.RemoveAll(s => s is ResultsScreen);
             Music.stop();
             SoundControl.normalizeInGameAudio();
             SoundControl.update(1000);
