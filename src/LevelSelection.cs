@@ -112,7 +112,6 @@ namespace Spoids
 
             updateBoard = true;
             inbox.update(true, milliseconds);
-            Music.checkStatus();
 
             // The button shows Stop while the message is typed or spoken, Repeat otherwise.
             if (inbox.messageIsPlaying())
