@@ -108,7 +108,9 @@ namespace Spoids
             Player.reset();
 
             Level level = new Level("Content/Levels/", "level" + Player.getLevelPlaying() + ".xml");
-            board = new Board(28, 20, new Vector2(Board.LEFT_EDGE, Board.BOTTOM_EDGE), Board.TILE_SIZE);
+            // A tile's position is its upper-left corner, so the first row's top edge is one tile
+            // above BOTTOM_EDGE; the board then fills LEFT_EDGE..RIGHT_EDGE by BOTTOM_EDGE..TOP_EDGE.
+            board = new Board(28, 20, new Vector2(Board.LEFT_EDGE, Board.BOTTOM_EDGE + Board.TILE_SIZE), Board.TILE_SIZE);
             board.load(level.folder + level.boardFile);
             Tile.setLevel(levelIndex);
 
