@@ -248,10 +248,14 @@ namespace Spoids
         {
             Player.setLevelPlaying(inbox.getSelectedIndex() + 1);
             PlayingGame.getInstance().unlimitedMode = unlimited;
+            // The tutorial runs on the first mission in standard mode until that mission is won.
+            PlayingGame.getInstance().tutorialStarted = Player.getLevelPlaying() == 1 && !unlimited && !PlayerData.getLevelScoreData(0).levelComplete;
             Music.stop();
             gameStates.Remove(this);
             PlayingGame.getInstance().reset();
             gameStates.Add(PlayingGame.getInstance());
+            if (PlayingGame.getInstance().tutorialStarted)
+                gameStates.Add(new TutorialState());
         }
 
         /// <summary>

@@ -55,10 +55,10 @@ namespace Spoids
 
         private int levelIndex;
         private Board board;
-        private TileSelector selector;
+        public TileSelector selector;
         private InGameAudioWarnings inGameAudioWarnings;
         private RenderTarget2D boardTarget;
-        private InGameUI inGameUI;
+        public InGameUI inGameUI;
 
         private bool gameOver;
 
