@@ -177,6 +177,13 @@ namespace Spoids
 
         public override void update(int miliseconds)
         {
+            // The pause menu goes on top and stops this state's updates until it closes.
+            if (Controller.getController1().buttonPressed(ControllerButton.PAUSE) || Controller.getController1().buttonPressed(ControllerButton.PAUSE2))
+            {
+                PauseMenu.getInstance().reset();
+                gameStates.Add(PauseMenu.getInstance());
+                return;
+            }
             TurretManagement.handleInput();
             inGameUI.handleInput();
 
