@@ -179,8 +179,9 @@ namespace Spoids
 
         public override void update(int miliseconds)
         {
-            // The pause menu goes on top and stops this state's updates until it closes.
-            if (Controller.getController1().buttonPressed(ControllerButton.PAUSE) || Controller.getController1().buttonPressed(ControllerButton.PAUSE2))
+            // The pause menu goes on top and stops this state's updates until it closes; once the
+            // mission is over the results are on top instead.
+            if (!gameOver && (Controller.getController1().buttonPressed(ControllerButton.PAUSE) || Controller.getController1().buttonPressed(ControllerButton.PAUSE2)))
             {
                 PauseMenu.getInstance().reset();
                 gameStates.Add(PauseMenu.getInstance());

@@ -8,12 +8,17 @@ namespace Spoids.Tests
     public class PauseTests : System.IDisposable
     {
         /// <summary>
-        /// Starts the first mission from the level selection, plays it a while, then opens the
-        /// pause menu over it the way PlayingGame does.
+        /// Starts the first mission as the level selection does (without the tutorial), plays it a
+        /// while, then opens the pause menu over it the way PlayingGame does.
         /// </summary>
         static PauseMenu pauseMission()
         {
-            LevelSelection.getInstance().playLevel(false);
+            Player.setLevelPlaying(1);
+            PlayingGame.getInstance().unlimitedMode = false;
+            PlayingGame.getInstance().tutorialStarted = false;
+            PlayingGame.getInstance().reset();
+            Screens.all.Clear();
+            Screens.all.Add(PlayingGame.getInstance());
             GameFixture.runUntil(() => false, 30);
             PauseMenu.getInstance().reset();
             Screens.all.Add(PauseMenu.getInstance());
