@@ -43,6 +43,36 @@ namespace Spoids.Tests
             return condition();
         }
 
+        /// <summary>
+        /// Builds mission n as the level selection does, without the tutorial and with the first
+        /// wave held back, and puts it alone on the stack.
+        /// </summary>
+        internal static PlayingGame startMission(int n, bool unlimited = false)
+        {
+            Player.setLevelPlaying(n);
+            PlayingGame mission = PlayingGame.getInstance();
+            mission.unlimitedMode = unlimited;
+            mission.tutorialStarted = false;
+            mission.reset();
+            mission.waveDispatcher.waitTimeBetweenWavesTimer = -10000000;
+            Screens.all.Clear();
+            Screens.all.Add(mission);
+            return mission;
+        }
+
+        /// <summary>
+        /// Leaves the level selection alone on the stack and the sound as a mission found it: a
+        /// transmission may have started and dimmed the other sounds.
+        /// </summary>
+        internal static void leaveMission()
+        {
+            Screens.all.Clear();
+            Screens.all.Add(LevelSelection.getInstance());
+            Music.stop();
+            SoundControl.normalizeInGameAudio();
+            SoundControl.update(1000);
+        }
+
         public void Dispose()
         {
             game.Dispose();

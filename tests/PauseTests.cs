@@ -13,12 +13,7 @@ namespace Spoids.Tests
         /// </summary>
         static PauseMenu pauseMission()
         {
-            Player.setLevelPlaying(1);
-            PlayingGame.getInstance().unlimitedMode = false;
-            PlayingGame.getInstance().tutorialStarted = false;
-            PlayingGame.getInstance().reset();
-            Screens.all.Clear();
-            Screens.all.Add(PlayingGame.getInstance());
+            GameFixture.startMission(1);
             GameFixture.runUntil(() => false, 30);
             PauseMenu.getInstance().reset();
             Screens.all.Add(PauseMenu.getInstance());

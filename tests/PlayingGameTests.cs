@@ -26,29 +26,14 @@ namespace Spoids.Tests
 
         static PlayingGame game;
 
-        /// <summary>
-        /// Builds mission n the way the level selection does, with the first wave held back.
-        /// </summary>
         static PlayingGame start(int n, bool unlimited = false)
         {
-            Player.setLevelPlaying(n);
-            game = PlayingGame.getInstance();
-            game.unlimitedMode = unlimited;
-            game.reset();
-            game.waveDispatcher.waitTimeBetweenWavesTimer = -10000000;
-            return game;
+            return game = GameFixture.startMission(n, unlimited);
         }
 
-        /// <summary>
-        /// A transmission may have started and dimmed the other sounds, and an ended mission has
-        /// put its results on the stack: leave them as found.
-        /// </summary>
         public void Dispose()
         {
-            Screens.all.RemoveAll(s => s is ResultsScreen);
-            Music.stop();
-            SoundControl.normalizeInGameAudio();
-            SoundControl.update(1000);
+            GameFixture.leaveMission();
         }
 
         static T field<T>(string name)

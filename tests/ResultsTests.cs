@@ -29,12 +29,7 @@ namespace Spoids.Tests
             waitForSave();
             for (int i = 0; i < 9; i++)
                 PlayerData.setLevelScoreData(i, new LevelSaveInfo { levelState = i == 0 });
-            Player.setLevelPlaying(n);
-            game = PlayingGame.getInstance();
-            game.unlimitedMode = unlimited;
-            game.reset();
-            game.waveDispatcher.waitTimeBetweenWavesTimer = -10000000;
-            return game;
+            return game = GameFixture.startMission(n, unlimited);
         }
 
         static void waitForSave()
@@ -65,10 +60,7 @@ namespace Spoids.Tests
 
         public void Dispose()
         {
-            Screens.all.RemoveAll(s => s is ResultsScreen);
-            Music.stop();
-            SoundControl.normalizeInGameAudio();
-            SoundControl.update(1000);
+            GameFixture.leaveMission();
             waitForSave();
         }
 
