@@ -51,11 +51,15 @@ namespace Spoids
             ((ScrollMenu)onBoardSelectionMenu).init(1.02f, new Vector2(400, 400), 35f, true);
 
             UpgradeSellMenuItem menuItem = new UpgradeSellMenuItem();
-            menuItem.init(onBoardSelectionMenu, 0, UpgradeSellMenuItemType.SELL);
+            menuItem.init(onBoardSelectionMenu, 0, UpgradeSellMenuItemType.UPGRADE);
             onBoardSelectionMenu.addMenuItem(menuItem);
 
             menuItem = new UpgradeSellMenuItem();
-            menuItem.init(onBoardSelectionMenu, 1, UpgradeSellMenuItemType.CANCEL);
+            menuItem.init(onBoardSelectionMenu, 1, UpgradeSellMenuItemType.SELL);
+            onBoardSelectionMenu.addMenuItem(menuItem);
+
+            menuItem = new UpgradeSellMenuItem();
+            menuItem.init(onBoardSelectionMenu, 2, UpgradeSellMenuItemType.CANCEL);
             onBoardSelectionMenu.addMenuItem(menuItem);
         }
 

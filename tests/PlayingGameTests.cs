@@ -111,6 +111,31 @@ namespace Spoids.Tests
         }
 
         [Fact]
+        public void UpgradeIsTheTowerMenusFirstChoiceAndRaisesTheTowerALevelForItsPrice()
+        {
+            start(1);
+            PulseLaser template = new PulseLaser();
+            template.init(null, null, null);
+            Assert.True(TurretManagement.createSelectedTurret(template));
+            Tower tower = field<List<Tower>>("turrets")[0];
+            int money = Player.getMoney();
+            int price = tower.getUpgradePrice();
+
+            UpgradeSellMenuInterface menu = new UpgradeSellMenuInterface();
+            menu.init(game.selector, field<List<Tower>>("turrets"));
+            menu.setActive(true);
+            // Enter, pressed this frame, on the menu's first choice
+            XnaUtility.gameIsActive(true);
+            typeof(Controller).GetField("currentKeyboardState", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(Controller.getController1(), new Microsoft.Xna.Framework.Input.KeyboardState(Microsoft.Xna.Framework.Input.Keys.Enter));
+            menu.handleInput();
+
+            Assert.Equal(2, tower.getLevel());
+            Assert.Equal(money - price, Player.getMoney());
+            Assert.Contains(tower, field<List<Tower>>("turrets"));
+        }
+
+        [Fact]
         public void FinishedBulletsAreRemovedIncludingThoseFiredThisFrame()
         {
             start(1);
