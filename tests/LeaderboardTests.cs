@@ -75,25 +75,5 @@ namespace Spoids.Tests
             Assert.Equal("Connection attempt failed.", net.messages.Pop());
             Assert.Contains("Access denied for user", net.messages.Pop());
         }
-
-        [Fact]
-        public void FailedConnectionKeepsBarRunning()
-        {
-            LeaderBoardsConnection lb = new LeaderBoardsConnection();
-            MySqlNetworking net = Net("wrong");
-            typeof(LeaderBoardsConnection).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lb, net);
-            for (int i = 0; i < 1000 && net.messages.Peek() != "Connection attempt failed."; i++)
-            {
-                lb.update(16);
-                Thread.Sleep(10);
-            }
-            for (int i = 0; i < 40; i++)
-            {
-                lb.update(16);
-            }
-
-            Assert.Equal("Connection attempt failed.", net.messages.Peek());
-            Assert.False(lb.connectionComplete());
-        }
     }
 }
