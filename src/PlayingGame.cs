@@ -139,6 +139,9 @@ namespace Spoids
             HeatRay.resetSounds();
             VoltBolter.resetSounds();
 
+            // The previous run's target is no longer queued: frames are drawn before the next update.
+            if (boardTarget != null)
+                XnaUtility.freeRenderTarget(boardTarget);
             boardTarget = XnaUtility.getNewRenderTarget();
             inGameUI = new InGameUI();
             inGameUI.init(waveDispatcher, selector, Player.getLevelPlaying(), enemies, turrets, boardTarget, killTexts);
