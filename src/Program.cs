@@ -129,7 +129,7 @@ namespace Spoids
 
         private static void userFileMigrationCheck()
         {
-            if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal) + "/My Games/Spoids"))
+            if (Directory.Exists(Environment.GetFolderPath(Environment.SpecialFolder.Personal, Environment.SpecialFolderOption.Create) + "/My Games/Spoids"))
                 return;
 
             bool oldSettingsExist = false;

@@ -18,7 +18,6 @@ namespace Spoids.Tests
         public void OldFilesBesideTheGameMoveIntoANewSaveFolder()
         {
             string home = Directory.CreateTempSubdirectory("spoids-migrate").FullName;
-            Directory.CreateDirectory(home + "/Documents");
             Environment.SetEnvironmentVariable("HOME", home);
             try
             {
