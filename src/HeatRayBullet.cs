@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Xna.Framework;
 
 namespace Spoids
@@ -10,7 +9,6 @@ namespace Spoids
     class HeatRayBullet : LineBullet
     {
         private const float LASER_THICKNESS = 4;
-        private const float PI_OVER_2 = (float)Math.PI / 2;
         private static ImageInfo laserImage;
 
         private float alpha;
@@ -68,7 +66,7 @@ namespace Spoids
         public override void draw()
         {
             Image.drawCentered(laserImage, center, new Vector2(LASER_THICKNESS,
-                XnaUtility.distanceBetween(ref start, ref end)), XnaUtility.calcAngle(ref start, ref end) + PI_OVER_2, color * alpha);
+                XnaUtility.distanceBetween(ref start, ref end)), XnaUtility.calcAngle(ref start, ref end) + XnaUtility.PiOver2, color * alpha);
         }
     }
 }

@@ -6,7 +6,7 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Spoids
 {
     /// <summary>
-    /// On-board menu opened on a placed tower, offering sell and cancel entries next to the
+    /// On-board menu opened on a placed tower, offering upgrade, sell and cancel entries next to the
     /// selected tile.
     /// </summary>
     class UpgradeSellMenuInterface : MenuInterface

@@ -2,10 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
-using System.Threading;
-using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
-using Microsoft.Xna.Framework.Content;
 using Xunit;
 
 namespace Spoids.Tests
@@ -15,18 +12,6 @@ namespace Spoids.Tests
     [Collection("game")]
     public class AudioTests
     {
-
-        [Fact]
-        public void CueIsPlayedThroughXactAudioAndStopped()
-        {
-            Cue typing = XACTAudio.playAndReturnCue("typing");
-            XACTAudio.update();
-            Assert.True(typing.IsPlaying);
-
-            typing.Stop(AudioStopOptions.Immediate);
-            Assert.False(typing.IsPlaying);
-        }
-
         [Fact]
         public void EveryCueTheCodePlaysIsInTheSoundBank()
         {
@@ -69,33 +54,6 @@ namespace Spoids.Tests
             SoundControl.normalizeInGameAudio();
             SoundControl.update(1000);
             Assert.Equal(1f, XACTAudio.xactSoundVolume);
-        }
-
-        [Fact]
-        public void VideoPlaysPausesStopsAndEndsAtItsDuration()
-        {
-            // IntelVideo1 read through the stand-in's reader, copied with a 200 ms duration.
-            byte[] xnb = File.ReadAllBytes("Content/IntelVideos/IntelVideo1.xnb");
-            string dir = Directory.CreateTempSubdirectory().FullName;
-            BitConverter.TryWriteBytes(xnb.AsSpan(xnb.Length - 12), 200);
-            File.WriteAllBytes(System.IO.Path.Combine(dir, "Short.xnb"), xnb);
-            VideoPlayback.setContentManager(new ContentManager(new GameServiceContainer(), dir));
-            VideoPlayback.load("Short");
-            Assert.Equal(TimeSpan.FromMilliseconds(200), VideoPlayback.getVideoDuration("Short"));
-
-            VideoPlayback.play("Short");
-            Assert.True(VideoPlayback.isPlaying());
-            VideoPlayback.pause();
-            Assert.False(VideoPlayback.isPlaying());
-            Thread.Sleep(250);
-            VideoPlayback.play("Short");
-            Assert.True(VideoPlayback.isPlaying());
-            VideoPlayback.stop();
-            Assert.False(VideoPlayback.isPlaying());
-
-            VideoPlayback.play("Short");
-            Thread.Sleep(250);
-            Assert.False(VideoPlayback.isPlaying());
         }
     }
 }

@@ -37,31 +37,43 @@ namespace Spoids.Tests
         [Fact]
         public void SettingsSurviveSaveAndLoad()
         {
-            GameSettings.soundVolume = 0.35f;
-            GameSettings.musicVolume = 0.6f;
-            GameSettings.vibration = false;
-            GameSettings.tileSkip = true;
-            GameSettings.isFullscreen = true;
-            GameSettings.windowWidth = 1600;
-            GameSettings.windowHeight = 900;
-            GameSettings.screenZoom = 0.9f;
-            GameSettings.save();
-            Assert.True(File.Exists(GameFixture.home + "/Documents/My Games/Spoids/settings.xml"));
+            float sound = GameSettings.soundVolume, music = GameSettings.musicVolume, zoom = GameSettings.screenZoom;
+            bool vibration = GameSettings.vibration, tileSkip = GameSettings.tileSkip, fullscreen = GameSettings.isFullscreen;
+            int width = GameSettings.windowWidth, height = GameSettings.windowHeight;
+            try
+            {
+                GameSettings.soundVolume = 0.35f;
+                GameSettings.musicVolume = 0.6f;
+                GameSettings.vibration = false;
+                GameSettings.tileSkip = true;
+                GameSettings.isFullscreen = true;
+                GameSettings.windowWidth = 1600;
+                GameSettings.windowHeight = 900;
+                GameSettings.screenZoom = 0.9f;
+                GameSettings.save();
+                Assert.True(File.Exists(GameFixture.home + "/Documents/My Games/Spoids/settings.xml"));
 
-            GameSettings.soundVolume = GameSettings.musicVolume = GameSettings.screenZoom = 1f;
-            GameSettings.vibration = true;
-            GameSettings.tileSkip = GameSettings.isFullscreen = false;
-            GameSettings.windowWidth = GameSettings.windowHeight = 0;
-            GameSettings.load();
-            Assert.Equal(new object[] { 0.35f, 0.6f, false, true, true, 1600, 900, 0.9f },
-                new object[] { GameSettings.soundVolume, GameSettings.musicVolume, GameSettings.vibration, GameSettings.tileSkip,
-                    GameSettings.isFullscreen, GameSettings.windowWidth, GameSettings.windowHeight, GameSettings.screenZoom });
-
-            File.Delete(GameFixture.home + "/Documents/My Games/Spoids/settings.xml");
-            GameSettings.isFullscreen = false;
-            GameSettings.windowWidth = 1280;
-            GameSettings.windowHeight = 720;
-            GameSettings.screenZoom = 1f;
+                GameSettings.soundVolume = GameSettings.musicVolume = GameSettings.screenZoom = 1f;
+                GameSettings.vibration = true;
+                GameSettings.tileSkip = GameSettings.isFullscreen = false;
+                GameSettings.windowWidth = GameSettings.windowHeight = 0;
+                GameSettings.load();
+                Assert.Equal(new object[] { 0.35f, 0.6f, false, true, true, 1600, 900, 0.9f },
+                    new object[] { GameSettings.soundVolume, GameSettings.musicVolume, GameSettings.vibration, GameSettings.tileSkip,
+                        GameSettings.isFullscreen, GameSettings.windowWidth, GameSettings.windowHeight, GameSettings.screenZoom });
+            }
+            finally
+            {
+                File.Delete(GameFixture.home + "/Documents/My Games/Spoids/settings.xml");
+                GameSettings.soundVolume = sound;
+                GameSettings.musicVolume = music;
+                GameSettings.screenZoom = zoom;
+                GameSettings.vibration = vibration;
+                GameSettings.tileSkip = tileSkip;
+                GameSettings.isFullscreen = fullscreen;
+                GameSettings.windowWidth = width;
+                GameSettings.windowHeight = height;
+            }
         }
 
         [Fact]

@@ -39,6 +39,8 @@ namespace Spoids.Tests
         [Fact]
         public void ACrashIsLoggedInTheErrorLogsFolder()
         {
+            if (Directory.Exists("ErrorLogs"))
+                Directory.Delete("ErrorLogs", true);
             Directory.CreateDirectory("ErrorLogs");
             typeof(SpoidsGame).Assembly.GetType("Spoids.Program")
                 .GetMethod("handleCrashLogging", BindingFlags.NonPublic | BindingFlags.Static)
