@@ -10,7 +10,7 @@ namespace Spoids.Tests
     {
         static readonly string server = Environment.GetEnvironmentVariable("SPOIDS_LEADERBOARD_SERVER") ?? "127.0.0.1";
 
-        static MySqlNetworking Net(string pass)
+        internal static MySqlNetworking Net(string pass)
         {
             MySqlNetworking net = new MySqlNetworking();
             net.setConnectionParameters("<db-user>", pass, server, "scores");

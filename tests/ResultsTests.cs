@@ -153,8 +153,7 @@ namespace Spoids.Tests
         [Fact]
         public void ResultsListTheLeaderboardRowsInScoreOrder()
         {
-            MySqlNetworking net = new MySqlNetworking();
-            net.setConnectionParameters("<db-user>", "<db-password>", Environment.GetEnvironmentVariable("SPOIDS_LEADERBOARD_SERVER"), "scores");
+            MySqlNetworking net = LeaderboardTests.Net("<db-password>");
             Assert.True(net.connect());
             net.command("delete from global where gamertag like 'rstest%'");
             Assert.True(net.command("insert into global values ('rstestB', 20, 'EU'), ('rstestC', 10, 'JP'), ('rstestA', 30, 'NA')"));
@@ -180,8 +179,7 @@ namespace Spoids.Tests
             start(1);
             ResultsScreen results = lose();
             LeaderBoardsConnection lb = leaderboard(results);
-            MySqlNetworking net = new MySqlNetworking();
-            net.setConnectionParameters("<db-user>", "wrong", Environment.GetEnvironmentVariable("SPOIDS_LEADERBOARD_SERVER"), "scores");
+            MySqlNetworking net = LeaderboardTests.Net("wrong");
             typeof(LeaderBoardsConnection).GetField("connection", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(lb, net);
             for (int i = 0; i < 1000 && net.messages.Peek() != "Connection attempt failed."; i++)
             {

@@ -14,7 +14,7 @@ namespace Spoids.Tests
         static PlayingGame deploy(bool firstMissionWon)
         {
             PlayerData.getLevelScoreData(0).levelComplete = firstMissionWon;
-            MessageInbox inbox = (MessageInbox)typeof(LevelSelection).GetField("inbox", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(LevelSelection.getInstance());
+            MessageInbox inbox = field<MessageInbox>(LevelSelection.getInstance(), "inbox");
             inbox.setTabSelection(0);
             inbox.setMenuIndex(0);
             LevelSelection.getInstance().playLevel(false);
