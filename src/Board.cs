@@ -511,7 +511,7 @@ namespace Spoids
         
         public void reset()
         {
-            // Makes a new render target without disposing the old one.
+            pathTilesTarget.Dispose();
             pathTilesTarget = XnaUtility.getNewRenderTarget();
             for (int a = 0; a < board.Count; a++)
             {

@@ -116,6 +116,8 @@ namespace Spoids
             recoilingBack = false;
             rotationSpeed = 0.1f;
             angle = PI_OVER_TWO;
+            cosAngle = (float)XnaUtility.cos(angle);
+            sinAngle = (float)XnaUtility.sin(angle);
 
             lockOnEnemy = Player.defaultMachineGunLockingPreference;
             priority = Player.defaultMachineGunPriority;
@@ -133,8 +135,8 @@ namespace Spoids
         public override void draw()
         {
             
-            // Uses the cached cosAngle and sinAngle, which only update() refreshes after the angle
-            // changes.
+            // Uses the cached cosAngle and sinAngle, which init sets and update() refreshes after
+            // the angle changes.
             Vector2 positionOffset = new Vector2(recoilOffset * cosAngle, recoilOffset * sinAngle);
             Color colorToUse = Color.White * towerAlpha;
 

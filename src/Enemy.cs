@@ -86,6 +86,7 @@ namespace Spoids{
 			this.path = path;
 			reachedEnd = true;
 			showHealthBar = false;
+			invisibleFadeAlpha = 1.0f;
 			if(invisible){
 				invisibleFadeAlpha = 0.2f;
 			}
@@ -96,7 +97,6 @@ namespace Spoids{
 			this.speedPercentage = 1f;
 			timeLeftForVisibilityAffection = 0;
 			timeSinceAttacked = 1500;
-			invisibleFadeAlpha = 1.0f;
 			invisibleFadeOut = true;
 			angle = 0;
 			enemyDead = false;
@@ -116,7 +116,7 @@ namespace Spoids{
 			healthBar.inverseMaxHealth = 1.0f/this.health;
 			healthBar.healthPercentage = 1f;
 			healthBar.currentShields = 0;
-			healthBar.maxHealth = 0;
+			healthBar.maxShields = 0;
 			healthBar.inverseMaxShields = 0f;
 			healthBar.setAlpha(0);
 			
@@ -277,9 +277,8 @@ namespace Spoids{
 				timeLeftForVisibilityAffection -= miliseconds;
 				if(timeLeftForVisibilityAffection <= 0){
 					timeLeftForVisibilityAffection = 0;
-					// When the reveal runs out the enemy becomes invisible again, even if it was
-					// not invisible by default.
-					invisible = true;
+					// When the reveal runs out the enemy goes back to its default visibility.
+					invisible = invisibleByDefault;
 				}
 			}
 		}
@@ -368,7 +367,7 @@ namespace Spoids{
 		/// <summary> used to draw this enemy to the screen </summary>
 		public virtual void draw(){
 			if(this.flying){
-				Image.drawCentered(this.enemyImage, new Vector2(position.X+SHADOW_OFFSET, position.Y-SHADOW_OFFSET), new Vector2(this.size, this.size), angle-PI_OVER_2, Color.Black * (dieingAlpha*0.5f));
+				Image.drawCentered(this.enemyImage, new Vector2(position.X+SHADOW_OFFSET, position.Y-SHADOW_OFFSET), new Vector2(this.size, this.size), angle-PI_OVER_2, Color.Black * (dieingAlpha*0.5f*(invisible ? invisibleFadeAlpha : 1)));
 			}
 			
 			// Cloaked enemies are drawn as a faint grey whose brightness follows the pulse alpha,

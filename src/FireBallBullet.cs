@@ -36,7 +36,7 @@ namespace Spoids
         {
             // The base init sets the position. The angle and distance below are measured from that
             // position.
-            init(firedFrom, null, enemies, firedFrom.getTile().Center(), startSpeed, startSpeed, 0, false, false, damage, DAMAGE_RADIUS, 0, 0, 0);
+            init(firedFrom, null, enemies, start, startSpeed, startSpeed, 0, false, false, damage, DAMAGE_RADIUS, 0, 0, 0);
 
             //shadow weapon effect
             rotationAngle = 0;

@@ -69,7 +69,7 @@ namespace Spoids{
 			base.draw();
 			
 			
-			Image.drawCentered(bodyImage, new Vector2(position.X+8f, position.Y-8f), new Vector2(width, size), this.angle-MathHelper.PiOver2, Color.Black * (0.5f*dieingAlpha));
+			Image.drawCentered(bodyImage, new Vector2(position.X+8f, position.Y-8f), new Vector2(width, size), this.angle-MathHelper.PiOver2, Color.Black * (0.5f*dieingAlpha*(invisible ? invisibleFadeAlpha : 1)));
 			Image.drawCentered(bodyImage, position, new Vector2(width, size), this.angle-MathHelper.PiOver2, drawColor);
 		}
 	}

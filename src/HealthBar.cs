@@ -17,7 +17,7 @@ namespace Spoids
         public int maxHealth;
         /// <summary>
         /// The inverses must be set by the owner. The constructor leaves them at 0, which makes
-        /// every percentage 0.
+        /// every percentage that update computes 0.
         /// </summary>
         public float inverseMaxHealth;
         public int currentHealth;
@@ -52,8 +52,11 @@ namespace Spoids
             maxHealth = h;
             currentHealth = maxHealth;
             healthBarSize = healthBarFullSize;
+            healthPercentage = 1;
             maxShields = s;
             currentShields = s;
+            shieldsPercentage = s > 0 ? 1 : 0;
+            shieldsBarSize = healthBarFullSize * shieldsPercentage;
             alpha = 0;
         }
 
@@ -81,8 +84,7 @@ namespace Spoids
                 position = new Vector2(p.X, p.Y + offsetY);
             }
 
-            // Percentages are recomputed only on change. Until health first changes,
-            // healthPercentage stays 0, so a full bar draws in the critical colour.
+            // Percentages are recomputed only on change; a new bar starts full.
             if (newHealth != currentHealth)
             {
                 currentHealth = newHealth;

@@ -110,6 +110,8 @@ namespace Spoids
 			rightRecoilingBack = false;
 			rightRecoilOffset = 0.0f;
 			angle = PI_OVER_TWO;
+			cosAngle = (float)XnaUtility.cos(angle);
+			sinAngle = (float)XnaUtility.sin(angle);
 
 			lockOnEnemy = Player.defaultMissileTurretLockingPreference;
 

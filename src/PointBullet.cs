@@ -179,9 +179,10 @@ namespace Spoids
 
                 if (e == originalEnemy)
                 {
-                    // The original enemy is skipped for the first 50 ms of flight, so a freshly
-                    // fired bullet does not re-lock onto the enemy it just lost.
-                    if (timeAlive < 50)
+                    // The original enemy is skipped when the bullet ignores it, or for the first
+                    // 50 ms of flight, so a freshly fired bullet does not re-lock onto the enemy
+                    // it just lost.
+                    if (ignoreOriginalEnemy || timeAlive < 50)
                         continue;
                 }
 

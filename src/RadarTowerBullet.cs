@@ -104,9 +104,9 @@ namespace Spoids
                             //Angle restrictions how close it will have to be to an enemy to be revealed
                             float distance = XnaUtility.sqrtApprox(distanceToEnemy);
                             Vector2 posOfTest = new Vector2(center.X + distance * cosAngle, center.Y + distance * sinAngle);
-                            // Tests a point at the enemy's distance along the sweep angle; note
-                            // this squared distance is compared with halfSize, not its square.
-                            if (XnaUtility.squaredDistanceBetween(ref posOfTest, ref currentEnemy.position) <= currentEnemy.halfSize)
+                            // Tests a point at the enemy's distance along the sweep angle against
+                            // the squared half size.
+                            if (XnaUtility.squaredDistanceBetween(ref posOfTest, ref currentEnemy.position) <= currentEnemy.halfSize * currentEnemy.halfSize)
                             {
 
                                 currentEnemy.affectVisibility(timeToReveal);

@@ -95,7 +95,7 @@ namespace Spoids
                                 if (damage > 0 && e.health > 0)
                                 {
                                     e.subtractHealth(damage);
-                                    if (e.health <= 0)
+                                    if (e.health <= 0 && turretFiredFrom != null)
                                     {
                                         turretFiredFrom.addKill();
                                     }

@@ -227,7 +227,7 @@ namespace Spoids
             nonPathColor = new Color(0, 108, 218) * 1.0f;
             nonPathColor = Color.DodgerBlue;
 
-            nonPathNoEffectColor = nonPathColor * baseAlpha;
+            nonPathNoEffectColor = nonPathColor * (baseAlpha * tileAlpha);
 
             freeTileColor = new Color((int)freeTileValues.R, (int)freeTileValues.G, (int)freeTileValues.B) * 0.6f;
 

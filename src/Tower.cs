@@ -737,8 +737,8 @@ namespace Spoids
         /// </summary>
         public virtual void upgradeLevel()
         {
-            // The bounding box and rangeMultiples are not refreshed here; only
-            // adjustRangeAmplification rebuilds them.
+            // adjustRangeAmplification(0) then rebuilds rangeMultiples, the bounding box and the
+            // derived values for the new range.
             if (level < 3)
             {   // player can upgrade us up to level 2 or 3.
                 this.amountInvested += getUpgradePrice();
@@ -750,6 +750,7 @@ namespace Spoids
                 this.damage = (int)(baseDamage + (damageIncreasePercentage * baseDamage * level));
                 this.shotDelay = (int)(baseDelay - (delayDecreasePercentage * baseDelay * level));
                 this.level++;
+                adjustRangeAmplification(0);
             }
         }
 

@@ -78,6 +78,7 @@ namespace Spoids
             this.flippedHorizontal = (sillyInt & 3) == 3;
 
             this.source = source;
+            this.previousBullet = previousBullet;
 
             this.length = XnaUtility.distanceBetween(ref start, ref end);
             this.center = new Vector2((start.X + end.X) * 0.5f, (start.Y + end.Y) * 0.5f);

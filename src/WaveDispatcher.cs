@@ -157,6 +157,7 @@ namespace Spoids
         /// <param name="b">The board associated with the level. Primariy used to determine air paths</param>
         /// <param name="startWave">The wave number that the wave dispatcher will begin dispatching at.</param>
         public WaveDispatcher(Level l, Enemy[] enemyList, Dictionary<string, Path> pathMap, Board b, int startWave)
+            : this(l, enemyList, pathMap, b)
         {
             /*This is used for the Editor's testing capability*/
 
@@ -170,7 +171,6 @@ namespace Spoids
             this.numReleasedPerWave = new List<int>(100);
             this.currentWave = startWave;
             this.paths = pathMap;
-            currentWave = 0;
 
             this.waveInfo.Sort(new Comparison<Wave>(WaveDispatcher.waveSortFunction));
             loadWaveInfo(currentWave);

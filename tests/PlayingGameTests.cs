@@ -133,6 +133,34 @@ namespace Spoids.Tests
             Assert.Equal(2, tower.getLevel());
             Assert.Equal(money - price, Player.getMoney());
             Assert.Contains(tower, field<List<Tower>>("turrets"));
+
+            // the tower keeps an enemy in the reach the upgrade added
+            tower.focus = send("GroundEnemy1");
+            tower.focus.position = tower.center + new Microsoft.Xna.Framework.Vector2(tower.getRange() - 5, 0);
+            Assert.True((bool)typeof(Tower).GetMethod("checkIfEnemyIsStillInRange", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(tower, null));
+        }
+
+        [Fact]
+        public void RadarSweepRevealsACloakedEnemyBesideItsLineAndARevealWearsOffToTheDefault()
+        {
+            start(1);
+            Tile tile = Board.getInstance().theBoard().SelectMany(row => row).First(t => t.state.status == TileState.TileStatus.FREE);
+            RadarTower radar = new RadarTower();
+            radar.init(tile, field<Enemy[]>("enemies"), field<Bullet[]>("bullets"));
+            Enemy cloaked = send("InvisibleEnemy");
+            // 60 along the sweep and 5 beside it, inside the enemy's half size
+            cloaked.position = tile.center + new Microsoft.Xna.Framework.Vector2(60, 5);
+            RadarTowerBullet sweep = new RadarTowerBullet();
+            sweep.init(radar, field<Enemy[]>("enemies"), 100, 500, true, 0, 0, 1280, 0, 720);
+            sweep.update(16);
+            Assert.False(cloaked.invisible);
+
+            Enemy plain = send("GroundEnemy1");
+            plain.affectVisibility(50);
+            for (int i = 0; i < 40; i++)
+                game.update(16);
+            Assert.True(cloaked.invisible);
+            Assert.False(plain.invisible);
         }
 
         [Fact]
