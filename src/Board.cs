@@ -569,7 +569,7 @@ namespace Spoids
             int yPos = 0;
             TileState.TileStatus stat = TileState.TileStatus.FREE;
 
-            System.IO.Stream input = new System.IO.FileStream(xmlFile, System.IO.FileMode.Open);
+            System.IO.Stream input = new System.IO.FileStream(xmlFile, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             System.IO.BinaryReader dataReader = new System.IO.BinaryReader(input);
             // The decrypted bytes are parsed from memory, so the file handle is closed before any
             // XML is read.

@@ -197,6 +197,7 @@ namespace Spoids
             barMoveSpeed = 2.75F;
             numberOfNewMessages = numMesgs;
             numMessagesStringIndex = 0;
+            percentage = 0;
             barBounces = 0;
             done = false;
             holdFor1Second = false;

@@ -212,7 +212,7 @@ namespace Spoids
                     currentSize = minSize;
                 }
 
-                width = currentSize;
+                width = currentSize = Math.Max(minSize, currentSize);
             }
             else
                 barAlpha -= 0.15f;

@@ -470,10 +470,9 @@ namespace Spoids
             //Construct the timer string
             if (minutes / 10 > 0)
             {
-                //Just bypass the issue
-                minutes -= 10;
-                //Leading zero
+                //Tens digit, then the ones are left
                 largeTimerString[0] = (char)((minutes / 10) + '0');
+                minutes %= 10;
             }
             else
             {

@@ -120,11 +120,13 @@ namespace Spoids
 
         public void draw(float externalAlpha)
         {
+            // The box is a band across the screen, as tall as height per line.
+            Image.drawCentered(blankImage, ScreenConstants.CENTER_OF_SCREEN, new Vector2(ScreenConstants.COORD_WIDTH, this.height * this.numLines), 0f, Color.Black * (0.6f * this.internalContainerAlpha * externalAlpha));
 
             //text drawning
-            StringToLargeTexture.drawCentered(this.message, 0.75f, new Vector2(ScreenConstants.CENTER_X + 4, ScreenConstants.CENTER_Y + (this.numLines - 1) * 30 / 2 - 4), false, Color.Black * 0.8f * this.internalTextAlpha);
+            StringToLargeTexture.drawCentered(this.message, 0.75f, new Vector2(ScreenConstants.CENTER_X + 4, ScreenConstants.CENTER_Y + (this.numLines - 1) * 30 / 2 - 4), false, Color.Black * 0.8f * this.internalTextAlpha * externalAlpha);
             // Drawn after the shadow copy offset by (4, -4) so the white text sits on top.
-            StringToLargeTexture.drawCentered(this.message, 0.75f, new Vector2(ScreenConstants.CENTER_X, ScreenConstants.CENTER_Y + (this.numLines - 1) * 30 / 2), false, Color.White * this.internalTextAlpha);
+            StringToLargeTexture.drawCentered(this.message, 0.75f, new Vector2(ScreenConstants.CENTER_X, ScreenConstants.CENTER_Y + (this.numLines - 1) * 30 / 2), false, Color.White * this.internalTextAlpha * externalAlpha);
         }
     }
 }

@@ -85,7 +85,7 @@ namespace Spoids
 				}
                 StringToSmallTexture.draw(this.numKillsText, 1f, false, new Vector2(this.leftOfViewport + 52f, this.bottomOfViewport + 24f), shadowColor);
                 StringToSmallTexture.draw(this.numKillsText, 1f, false, new Vector2(this.leftOfViewport + 50f, this.bottomOfViewport + 26f), topColor);
-				this.shotMeter.draw(Color.White * this.camAlpha);
+				this.shotMeter.draw(topColor);
 			}
 		}
 		public override void draw(float externalAlpha)

@@ -30,7 +30,7 @@ namespace Spoids
         /// </summary>
         private void loadLevel(string xmlFile)
         {
-            Stream readerStream = new FileStream(xmlFile, FileMode.Open);
+            Stream readerStream = new FileStream(xmlFile, FileMode.Open, FileAccess.Read);
             BinaryReader reader = new BinaryReader(readerStream);
 
             byte[] encryptedBytes = reader.ReadBytes((int)reader.BaseStream.Length);

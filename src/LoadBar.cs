@@ -201,9 +201,8 @@ namespace Spoids
 
         public bool isFull()
         {
-            // Exact float comparison; this is true when the load equals the maximum, because
-            // loadBarSize is then loadBarFullSize * 1.
-            return loadBarSize == loadBarFullSize;
+            // update caps the load at the maximum, so a full bar holds exactly maxLoad.
+            return currentLoad == maxLoad;
         }  // end isFull
     }  // end class LoadBar
 }  // end namespace Spoids

@@ -754,12 +754,13 @@ namespace Spoids
                 if (!replay)
                 {
                     // A new game keeps the player on the first unopened message. Once that message
-                    // has been opened, the flag is cleared for good.
-                    if (PlayerData.newGame && currentMessage.opened == LevelSaveInfo.UNOPENED)
+                    // has been opened, or the player stands on an empty tab, the flag is cleared
+                    // for good.
+                    if (PlayerData.newGame && currentMessage != null && currentMessage.opened == LevelSaveInfo.UNOPENED)
                     {
                         return;
                     }
-                    else if (PlayerData.newGame && currentMessage.opened)
+                    else if (PlayerData.newGame && (currentMessage == null || currentMessage.opened))
                     {
                         PlayerData.newGame = false;
                     }
@@ -1153,11 +1154,11 @@ namespace Spoids
         {
             if (!replay)
             {
-                if (PlayerData.newGame && currentMessage.opened == LevelSaveInfo.UNOPENED)
+                if (PlayerData.newGame && currentMessage != null && currentMessage.opened == LevelSaveInfo.UNOPENED)
                 {
                     return;
                 }
-                else if (PlayerData.newGame && currentMessage.opened)
+                else if (PlayerData.newGame && (currentMessage == null || currentMessage.opened))
                 {
                     PlayerData.newGame = false;
                 }

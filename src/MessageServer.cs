@@ -106,7 +106,7 @@ namespace Spoids
 
             for (int i = 0; i < 3; i++)
             {
-                Stream inFile = new FileStream(messageFileName[i], FileMode.Open);
+                Stream inFile = new FileStream(messageFileName[i], FileMode.Open, FileAccess.Read);
                 BinaryReader inFileReader = new BinaryReader(inFile);
                 // The whole file is decrypted in memory and then parsed from a MemoryStream.
                 byte[] desEncryptedData = inFileReader.ReadBytes((int)inFileReader.BaseStream.Length);

@@ -34,7 +34,7 @@ namespace Spoids
             nodes = new List<PathNode>(20);
             drawPoints = new List<DrawPoint>(200);
 
-            Stream input = new FileStream(file, FileMode.Open);
+            Stream input = new FileStream(file, FileMode.Open, FileAccess.Read);
             BinaryReader dataReader = new BinaryReader(input);
             byte[] data = DataProtection.DecryptBytes(dataReader.ReadBytes((int)dataReader.BaseStream.Length), "LEVEL_FILE_PASSWORD", "LEVEL_FILE_SALT");
             dataReader.Close();

@@ -74,7 +74,7 @@ namespace Spoids{ // RiseFadeText -> Encapsulates necessary coordinates variable
 			for(int i = 0; i < riseFadeText.Count; i ++){
 				RiseFadeText temp = riseFadeText[i];
 				temp.alpha -= 0.02f;
-				// Positive Y moves the text down the screen.
+				// Positive Y moves the text up the screen, since Y grows upward.
 				temp.loc += new Vector2(0f, 0.8f);
 				riseFadeText[i] = temp;
 				if(temp.alpha <= 0){
@@ -157,7 +157,7 @@ namespace Spoids{ // RiseFadeText -> Encapsulates necessary coordinates variable
 			Image.draw(hpContainerSideLEDImage, new Vector2(Board.RIGHT_EDGE + 4, Board.TOP_EDGE-30-5), new Vector2(6, 63.3f), 0, baseColor);
 			Image.draw(hpContainerSideLEDImage, new Vector2(Board.RIGHT_EDGE+4+291.3f-4.4f, Board.TOP_EDGE-30-5), new Vector2(6, 63.3f), 0, baseColor);
 			Image.drawCentered(hpContainerTopLEDImage, new Vector2(Board.RIGHT_EDGE+5+(291.3f/2), Board.TOP_EDGE-30+1.5f), new Vector2(228.6f, 14.6f), 0, baseColor);
-			Image.draw(healthContainer, new Vector2(Board.RIGHT_EDGE + 5, Board.TOP_EDGE-30+5), new Vector2(291.3f, 75f), 0, Color.White);
+			Image.draw(healthContainer, new Vector2(Board.RIGHT_EDGE + 5, Board.TOP_EDGE-30+5), new Vector2(291.3f, 75f), 0, baseColor);
 			Image.draw(hpImage, new Vector2(PLAYER_HEALTH_LOCATION.X-40, PLAYER_HEALTH_LOCATION.Y+4), new Vector2(37.3f, 37.3f), 0, baseColor);
 			
 			StringToLargeTexture.draw(moneyWord, 0.75f, new Vector2(PLAYER_MONEY_LOCATION.X-32f, PLAYER_MONEY_LOCATION.Y), false, baseColor);

@@ -36,12 +36,11 @@ namespace Spoids
         }
 
         /// <summary>
-        /// The menus are scanned in order, and the first one that is either already held by this
-        /// tower or free wins. A free slot earlier in the list can therefore come before this
-        /// tower's own menu.
+        /// The menu already held by this tower wins; without one, the first free menu does.
         /// </summary>
         public CircleMenu getAvailableMenu(Tower turret)
         {
+            int heldMenu = menus.FindIndex(m => m.turretBeingModified == turret && !m.available);
             for (int i = 0; i < numberOfMenus; ++i)
             {
                 PooledPriorityMenu pmenu = menus[i];
@@ -55,7 +54,7 @@ namespace Spoids
                     return pmenu.menu;
                 }
 
-                else if (pmenu.available)
+                else if (pmenu.available && heldMenu < 0)
                 {
                     pmenu.available = false;
                     pmenu.turretBeingModified = turret;
@@ -82,9 +81,9 @@ namespace Spoids
         {
             foreach (PooledPriorityMenu p in menus)
             {
-                // Only visible or fading-in menus advance. A held menu at zero alpha does not
-                // build up idle time and so is not released here.
-                if (p.alpha > 0 || p.fadeIn)
+                // Visible, fading-in and held menus advance, so a held menu that has faded out
+                // still builds up idle time and is released here.
+                if (p.alpha > 0 || p.fadeIn || !p.available)
                 {
                     if (!p.available)
                     {

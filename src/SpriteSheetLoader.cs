@@ -62,7 +62,7 @@ namespace Spoids
 
                 string spriteSheetFile = spriteSheets[i];
 
-                System.IO.Stream dictionaryReader = new System.IO.FileStream("Content/Images/" + spriteSheetFile + "Data.xml", System.IO.FileMode.Open);
+                System.IO.Stream dictionaryReader = new System.IO.FileStream("Content/Images/" + spriteSheetFile + "Data.xml", System.IO.FileMode.Open, System.IO.FileAccess.Read);
                 System.IO.BinaryReader readBuffer = new System.IO.BinaryReader(dictionaryReader);
 
                 // The whole file is read and decrypted in one pass; the plaintext must be a

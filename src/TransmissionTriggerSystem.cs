@@ -34,7 +34,7 @@ namespace Spoids
                 sb.Append(i + 1);
                 sb.Append("Triggers.xml");
 
-                Stream s = new FileStream(sb.ToString(), FileMode.Open);
+                Stream s = new FileStream(sb.ToString(), FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(s);
                 byte[] stuff = DataProtection.DecryptBytes(br.ReadBytes((int)br.BaseStream.Length), "<content-password>", "<content-salt>");
                 br.Close();

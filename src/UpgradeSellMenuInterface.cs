@@ -191,7 +191,7 @@ namespace Spoids
             if (onBoardSelectionMenu.getSelectedIndex() > 0)
             {
                 Image.drawCentered(arrowImage, new Vector2(referenceLocation.X + sideAmount - 2f, referenceLocation.Y + 28f), new Vector2(19.5f, 12f), MathHelper.Pi, Color.Black * (0.5f * internalAlpha * externalAlpha));
-                Image.drawCentered(arrowImage, new Vector2(referenceLocation.X + sideAmount - 2f, referenceLocation.Y + 30f), new Vector2(19.5f, 12f), MathHelper.Pi, Color.White * (internalAlpha * externalAlpha));
+                Image.drawCentered(arrowImage, new Vector2(referenceLocation.X + sideAmount, referenceLocation.Y + 30f), new Vector2(19.5f, 12f), MathHelper.Pi, Color.White * (internalAlpha * externalAlpha));
             }
         }
 

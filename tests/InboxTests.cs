@@ -163,6 +163,33 @@ namespace Spoids.Tests
             Assert.True(GameFixture.runUntil(() => MessageServer.replyMessageInbox[1].opened, 1500));
             Assert.Equal((int)MessageTabType.REPLY_MESSAGES, inbox().getSelectedTab());
             Assert.True(PlayerData.getLevelScoreData(1).replyMsgState);
+
+            // the window runs again the next time messages arrive
+            setSave(1, "ooo");
+            setSave(2, "ooo", "ouo");
+            Assert.True(GameFixture.runUntil(() => MessageServer.replyMessageInbox[1].opened, 1500));
+            // the reply's voice dimmed the sound
+            GameFixture.leaveMission();
+        }
+
+        [Fact]
+        public void NewGameLeavesTheEmptyReplyTab()
+        {
+            setSave(0, "ouu");
+            bool newGame = PlayerData.newGame;
+            PlayerData.newGame = true;
+            try
+            {
+                MessageInbox box = inbox();
+                box.setTabSelection((int)MessageTabType.REPLY_MESSAGES);
+                box.update(false, 16);
+                box.safelySetTabSelection((int)MessageTabType.MISSION_MESSAGES);
+                Assert.Equal((int)MessageTabType.MISSION_MESSAGES, box.getSelectedTab());
+            }
+            finally
+            {
+                PlayerData.newGame = newGame;
+            }
         }
     }
 }
