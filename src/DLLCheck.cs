@@ -23,9 +23,9 @@ static class DllCheck
     private static string wmpDllPath;
 
     //inter-thread flags
-    public static bool Working = true;
-    public static bool AutoRegisteredDLLs = false;
-    public static bool OK = false;
+    public static volatile bool Working = true;
+    public static volatile bool AutoRegisteredDLLs = false;
+    public static volatile bool OK = false;
 
     //static process in case thread needs to be aborted
     private static System.Diagnostics.Process p = null;
@@ -50,21 +50,16 @@ static class DllCheck
             workThread.Start();
 
 
-            // The full progress bar acts as a timeout. Each pass sleeps 1 ms and steps five times.
-            // When the bar fills, the check is counted as passed, the worker is aborted and any
-            // running RegDllView process is killed.
+            // The full progress bar acts as the tool's timeout. Each pass sleeps 1 ms and steps five
+            // times. When the bar fills, a RegDllView process still running is killed, and the
+            // worker finishes the check and sets OK and Working itself.
             while (Working)
             {
                 if (verificationForm.progressBar.Value == verificationForm.progressBar.Maximum)
                 {
-                    OK = true;
-                    Working = false;
-                    // Gives the worker half a second to finish on its own before Abort.
-                    Thread.Sleep(500);
-                    workThread.Abort();
-
-                    if (p != null) { p.Kill(); }
-                   
+                    // Kill throws when the tool has not started or has already exited.
+                    try { if (p != null) { p.Kill(); } } catch (InvalidOperationException) { }
+                    workThread.Join();
                 }
                 else
                 {
@@ -190,8 +185,8 @@ static class DllCheck
             Thread.Sleep(1000);
 
             //get available registered dlls from file
-            System.IO.FileStream regDllViewResultFile = new System.IO.FileStream(System.IO.Directory.GetCurrentDirectory().ToString() + "\\Content\\DLLCheck\\registeredLibs", System.IO.FileMode.Open, System.IO.FileAccess.Read);
-            System.IO.StreamReader r = new System.IO.StreamReader(regDllViewResultFile);
+            using System.IO.FileStream regDllViewResultFile = new System.IO.FileStream(System.IO.Directory.GetCurrentDirectory().ToString() + "\\Content\\DLLCheck\\registeredLibs", System.IO.FileMode.Open, System.IO.FileAccess.Read);
+            using System.IO.StreamReader r = new System.IO.StreamReader(regDllViewResultFile);
 
             wmpDllPath = "";
             while (!r.EndOfStream)

@@ -37,6 +37,7 @@ namespace Spoids
         }
         public int update(int miliseconds)
         {
+            int updateStart = Environment.TickCount;
             Controller.getAllControllerStates();
             Controller.handleAllBufferedInputs(miliseconds);
 
@@ -81,6 +82,7 @@ namespace Spoids
                 showMouse = true;
             }
 
+            timeElaspedDuringUpdate = Environment.TickCount - updateStart;
             return gameState.Count;
         }
         static Color eraseColor = Color.Black;
@@ -90,7 +92,7 @@ namespace Spoids
         public void renderGameState(int millisecondsSinceLastUpdate)
         {
             XnaUtility.renderWaitSignal.WaitOne();
-
+            int renderStart = Environment.TickCount;
 
             XnaUtility.verifyScreenSize();
             // Walks down to the highest state that cannot be seen through. It then draws that
@@ -128,7 +130,7 @@ namespace Spoids
                     break;
                 }
             }
-
+            timeElaspedDuringRender = Environment.TickCount - renderStart;
         }
     }
 }

@@ -107,8 +107,7 @@ namespace Spoids
         }
 
         /// <summary>
-        /// Width at scale 1, 9.3 less per digit than its drawn size. theNumber is left filled here
-        /// and is not cleared.
+        /// Width at scale 1, 9.3 less per digit than its drawn size.
         /// </summary>
         public static float getWidth(uint num)
         {
@@ -120,6 +119,7 @@ namespace Spoids
                 w += numberTextureSizes[theNumber[i]].X - 9.3f;
             }
 
+            theNumber.Clear();
             return w;
         }
 
@@ -130,8 +130,7 @@ namespace Spoids
             int i;
             for (i = 0; i < theNumber.Count; ++i)
             {
-                // The width is summed at scale 1 even though the digits are drawn at 'scale', so
-                // centring is exact only when scale is 1.
+                // Summed at scale 1; the offset below is scaled like the drawn digits.
                 fullNumberTectureSize += numberTextureSizes[theNumber[i]].X - 9.3f;
             }
 
@@ -147,7 +146,7 @@ namespace Spoids
                 offsetBasedOnDigits = (numberTextureSizes[0].X - 12.0f) * 0.5f;
             }
             // The 13 is added in y so centred numbers sit on a different baseline from draw().
-            Vector2 cPos = new Vector2(pos.X - fullNumberTectureSize * 0.5f - offsetBasedOnDigits, pos.Y + 13.0f);
+            Vector2 cPos = new Vector2(pos.X - (fullNumberTectureSize * 0.5f + offsetBasedOnDigits) * scale, pos.Y + 13.0f);
             noParseDraw(cPos, scale, levelSelect, c);
 
             fullNumberTectureSize = 0;

@@ -87,9 +87,8 @@ namespace Spoids
             try
             {
                 MySqlCommand command = new MySqlCommand(q, connection);
-                MySqlDataReader reader = null;
-
-                reader = command.ExecuteReader();
+                // Disposed when the block ends, so a failed read does not leave the connection busy.
+                using MySqlDataReader reader = command.ExecuteReader();
 
                 //the reader object itself is like the query result.
                 //reader.Read() reads a single row from the query result, and from that you can pull out specific fields
@@ -110,9 +109,10 @@ namespace Spoids
             catch (MySqlException ex)
             {
                 messages.Push(ex.Message.ToString());
+                return output;
             }
 
-            // This message is pushed even after an exception was logged above.
+            // Pushed only when the query ran; a failed one returns after logging its error.
             messages.Push("Query sent successfully.");
             return output;
         }

@@ -152,7 +152,8 @@ namespace Spoids
                     {
                         //open the file to read from.
                         Stream s = new FileStream(saveFileName, FileMode.Open, FileAccess.Read);
-                        BinaryReader reader = new BinaryReader(s);
+                        // Disposing the reader closes the file, also when reading throws.
+                        using BinaryReader reader = new BinaryReader(s);
                         // The whole file is decrypted in memory. The length cast limits the file
                         // to int range.
                         byte[] data = DataProtection.DecryptBytes(reader.ReadBytes((int)reader.BaseStream.Length), "SAVE_DATA_PASSWORD_PLACEHOLDER", "SAVE_DATA_SALT_PLACEHOLDER");
@@ -203,7 +204,8 @@ namespace Spoids
                 }
             }
 
-            //populate the data list, set default data.
+            //populate the data list, set default data; a save that failed part way is dropped.
+            dataList.Clear();
             for (int a = 0; a < 9; a++)
             {
                 LevelSaveInfo newInfo = new LevelSaveInfo();
@@ -239,12 +241,12 @@ namespace Spoids
                 reader.Close();
                 s.Close();
 
-                //setup the new stream to be the file it's being saved to
-                s = new FileStream(saveFileName, FileMode.Create, FileAccess.Write);
-
-                //write the array to the file.
-                s.Write(data, 0, data.Length);
-                s.Close();
+                //setup the new stream to be the file it's being saved to; using closes it on failure too
+                using (s = new FileStream(saveFileName, FileMode.Create, FileAccess.Write))
+                {
+                    //write the array to the file.
+                    s.Write(data, 0, data.Length);
+                }
             }
             catch
             {

@@ -47,7 +47,8 @@ namespace Spoids
         {
             if (loadedSounds.ContainsKey(alias))
             {
-                loadedSounds[alias].Dispose();
+                // Unloading through the content manager also drops its cached copy.
+                content.UnloadAsset(alias);
                 loadedSounds.Remove(alias);
             }
         }

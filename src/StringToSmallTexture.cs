@@ -205,6 +205,8 @@ namespace Spoids
 						if (i >= last) { break; }
 						yPosMove -= (25.0f) * scale;
 						fromIndex = i;
+						// Steps back so the for loop's i++ lands on the line's first character.
+						if (s[i] != '\n') { i--; break; }
 					}
 				}
 			}
@@ -299,6 +301,8 @@ namespace Spoids
 						if (i >= last) { break; }
 						yPosMove -= (25.0f) * scale;
 						fromIndex = i;
+						// Steps back so the for loop's i++ lands on the line's first character.
+						if (s[i] != '\n') { i--; break; }
 					}
 				}
 			}

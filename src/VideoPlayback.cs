@@ -153,9 +153,8 @@ namespace Spoids
 
         public static float getPlayPosition()
         {
-            // Returns only the milliseconds part (0 to 999) of the position, not the total elapsed
-            // time.
-            return player.PlayPosition.Milliseconds;
+            // The total elapsed time in milliseconds.
+            return (float)player.PlayPosition.TotalMilliseconds;
         }
 
         public static TimeSpan getVideoDuration(string alias)

@@ -424,7 +424,9 @@ namespace Spoids
             else
             {
                 // Entering the first target: saves the zoom and sets it to 1 so target content is
-                // laid out unzoomed. Also stores the screen cursor so it can be resumed later.
+                // laid out unzoomed. Also stores the screen cursor so it can be resumed later. A
+                // target set straight after another first stores the render-target cursor.
+                setDrawInfoIndices();
                 if (currentAvailableDrawInfo != availableRenderTargetDrawInfo)//if this is the first time setting a render target                
                 {
                     previousZoomAmount = GameSettings.screenZoom;
@@ -882,7 +884,8 @@ namespace Spoids
             for (int i = start; i < end; i++)
             {
                 DrawInfo tempdraw = availableRenderTargetDrawInfo[i];
-                if (currentDrawViewport.X != tempdraw.viewport.X || 
+                if (!(drawLeftX == tempdraw.left && drawRightX == tempdraw.right && drawBottomY == tempdraw.bottom && drawTopY == tempdraw.top
+                    && currentDrawViewport.Bounds == tempdraw.viewport.Bounds) || 
                     tempdraw.noScale != noScale || first ||
                     tempdraw.usePointFiltering != previousUsedPointFilter)
                 {
@@ -975,7 +978,8 @@ namespace Spoids
                         break;
                     // The batch restarts only on a change, because the viewport, sampler and
                     // matrix are fixed for one Begin/End pair.
-                    if (!(drawRightX == info.right && drawBottomY == info.bottom)
+                    if (!(drawLeftX == info.left && drawRightX == info.right && drawBottomY == info.bottom && drawTopY == info.top
+                        && currentDrawViewport.Bounds == info.viewport.Bounds)
                         || info.noScale != noScale || start || info.usePointFiltering != usedPointFilter)
                     {
                         start = false;

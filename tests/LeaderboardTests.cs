@@ -25,8 +25,8 @@ namespace Spoids.Tests
             Assert.False(net.command("drop table global"));
             Assert.StartsWith("DROP command denied", net.messages.Peek());
             Assert.Empty(net.query("select gamertag from nowhere"));
-            Assert.Equal("Query sent successfully.", net.messages.Pop());
             Assert.Equal("Table 'scores.nowhere' doesn't exist", net.messages.Pop());
+            Assert.Equal("Sending Query . . .", net.messages.Pop());
             net.disconnect();
         }
 
