@@ -205,7 +205,7 @@ namespace Spoids
             {
                 towerBeingEdited = selector.selectedTile().turretOnTile;
 
-                // Both fixed items, sell and cancel, are pointed at the tower now being edited.
+                // The two items that show the tower's prices, upgrade and sell, are pointed at it.
                 for (int i = 0; i < 2; i++)
                     ((UpgradeSellMenuItem)onBoardSelectionMenu.getItem(i)).setTowerToShowStatsOn(towerBeingEdited);
 
