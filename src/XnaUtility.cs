@@ -871,6 +871,15 @@ namespace Spoids
         {            
         }
 
+        /// <summary>
+        /// True when the entry uses the coordinates and viewport the current batch was begun with.
+        /// </summary>
+        static bool matchesDrawCoord(DrawInfo info)
+        {
+            return drawLeftX == info.left && drawRightX == info.right && drawBottomY == info.bottom && drawTopY == info.top
+                && currentDrawViewport.Bounds == info.viewport.Bounds;
+        }
+
         public static void renderTarget(int start, int end)
         {   
             float pixelOffsetX = (float)ScreenConstants.COORD_WIDTH / windowSizeX;
@@ -884,8 +893,7 @@ namespace Spoids
             for (int i = start; i < end; i++)
             {
                 DrawInfo tempdraw = availableRenderTargetDrawInfo[i];
-                if (!(drawLeftX == tempdraw.left && drawRightX == tempdraw.right && drawBottomY == tempdraw.bottom && drawTopY == tempdraw.top
-                    && currentDrawViewport.Bounds == tempdraw.viewport.Bounds) || 
+                if (!matchesDrawCoord(tempdraw) || 
                     tempdraw.noScale != noScale || first ||
                     tempdraw.usePointFiltering != previousUsedPointFilter)
                 {
@@ -978,8 +986,7 @@ namespace Spoids
                         break;
                     // The batch restarts only on a change, because the viewport, sampler and
                     // matrix are fixed for one Begin/End pair.
-                    if (!(drawLeftX == info.left && drawRightX == info.right && drawBottomY == info.bottom && drawTopY == info.top
-                        && currentDrawViewport.Bounds == info.viewport.Bounds)
+                    if (!matchesDrawCoord(info)
                         || info.noScale != noScale || start || info.usePointFiltering != usedPointFilter)
                     {
                         start = false;
