@@ -41,40 +41,40 @@ namespace Spoids
 
         public override void update(int milliseconds)
         {
-            // Despite its name, this is a distance per update. For example, with spacing 70, the
-            // vertical base is 2, and it becomes 28 once the offset exceeds 105.
-            float slotsPerSecond = distanceBetweenItems / 35f;
+            // For example, with spacing 70, the vertical base is 2, and it becomes 28 once the
+            // offset exceeds 105.
+            float distancePerUpdate = distanceBetweenItems / 35f;
             if (isVertical)
             {
                 if (Math.Abs(currentOffset) > distanceBetweenItems * 1.5f)
-                    slotsPerSecond = distanceBetweenItems / 35f * 14f;
+                    distancePerUpdate = distanceBetweenItems / 35f * 14f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems)
-                    slotsPerSecond = distanceBetweenItems / 35f * 8f;
+                    distancePerUpdate = distanceBetweenItems / 35f * 8f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems / 4.0f)
-                    slotsPerSecond = distanceBetweenItems / 35f * 4f;
-                slotsPerSecond = Math.Max(0.25f, slotsPerSecond);
+                    distancePerUpdate = distanceBetweenItems / 35f * 4f;
+                distancePerUpdate = Math.Max(0.25f, distancePerUpdate);
             }
             else
             {
-                slotsPerSecond = distanceBetweenItems / 60f * 2.0f * (Math.Abs(currentOffset) / (distanceBetweenItems / 6.0f));
+                distancePerUpdate = distanceBetweenItems / 60f * 2.0f * (Math.Abs(currentOffset) / (distanceBetweenItems / 6.0f));
                 if (Math.Abs(currentOffset) > distanceBetweenItems * 1.5f)
-                    slotsPerSecond = distanceBetweenItems / 60f * 14f;
+                    distancePerUpdate = distanceBetweenItems / 60f * 14f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems)
-                    slotsPerSecond = distanceBetweenItems / 60f * 8f;
+                    distancePerUpdate = distanceBetweenItems / 60f * 8f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems / 2.0f)
-                    slotsPerSecond = distanceBetweenItems / 60f * 6f;
+                    distancePerUpdate = distanceBetweenItems / 60f * 6f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems / 4.0f)
-                    slotsPerSecond = distanceBetweenItems / 60f * 4f;
+                    distancePerUpdate = distanceBetweenItems / 60f * 4f;
                 else if (Math.Abs(currentOffset) > distanceBetweenItems / 6.0f)
-                    slotsPerSecond = distanceBetweenItems / 60f * 2f;
-                slotsPerSecond = Math.Max(0.25f, slotsPerSecond);
+                    distancePerUpdate = distanceBetweenItems / 60f * 2f;
+                distancePerUpdate = Math.Max(0.25f, distancePerUpdate);
             }
             if (currentOffset > 0)
             {
                 float orig = currentOffset;
                 // The step is clamped so the offset never crosses zero. diff is the distance
                 // actually moved, and it shifts every item.
-                currentOffset = Math.Max(0, currentOffset - (slotsPerSecond));
+                currentOffset = Math.Max(0, currentOffset - (distancePerUpdate));
                 float diff = orig - currentOffset;
                 for (int i = 0; i < itemPositions.Count; i++)
                 {
@@ -95,7 +95,7 @@ namespace Spoids
             else if (currentOffset < 0)
             {
                 float orig = currentOffset;
-                currentOffset = Math.Min(0, currentOffset + (slotsPerSecond));
+                currentOffset = Math.Min(0, currentOffset + (distancePerUpdate));
                 float diff = orig - currentOffset;
                 for (int i = 0; i < itemPositions.Count; i++)
                 {
@@ -115,7 +115,7 @@ namespace Spoids
                 for (int i = 0; i < itemAlphas.Count; i++)
                 {
                     float myAlpha = itemAlphas[i];
-                    myAlpha += (slotsPerSecond) / distanceBetweenItems * alphaDifferenceBetweenItems;
+                    myAlpha += (distancePerUpdate) / distanceBetweenItems * alphaDifferenceBetweenItems;
                     itemAlphas[i] = myAlpha;
                 }
             }
