@@ -136,7 +136,7 @@ namespace Spoids
             rangeValue = (int)Math.Ceiling(towerForItem.getRange() * INVERSE_MAX_TURRET_RANGE * 100.0f);
             // Speed is 1 minus the scaled delay as a fraction of 2.5, so a longer delay gives a
             // lower value.
-            speedValue = (int)Math.Ceiling((1 - ((float)towerForItem.getShotDelay()) * delayMultiplier * INVERSE_MAX_TURRET_DELAY) * 100.0f);
+            speedValue = (int)Math.Ceiling((1 - towerForItem.getShotDelay() * delayMultiplier * INVERSE_MAX_TURRET_DELAY) * 100.0f);
 
             //Load the textures for the drawn items
             nameTexture = MenuConstants.towerTextureInfo[t.GetType()].menuTexture;

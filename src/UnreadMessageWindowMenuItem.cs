@@ -29,7 +29,7 @@ namespace Spoids
             if (raiseGlow)
             {
                 // Glow moves 0.005 per update between 0.8 and 1, which is 40 updates each way.
-                glowAlpha = (float)Math.Min(1, glowAlpha + 0.005f);
+                glowAlpha = Math.Min(1, glowAlpha + 0.005f);
                 if (glowAlpha == 1)
                 {
                     raiseGlow = false;

@@ -28,7 +28,7 @@ namespace Spoids
         {
             init(left, right, bottom, top, rt);
             this.enemies = enemies;
-            warningCamAngle = (float)MathHelper.PiOver2;
+            warningCamAngle = MathHelper.PiOver2;
             warningCamFocus = targetLocation = new Vector2(400, 400);
             // The wait is 1000 to 2499 ms before the camera drifts to a new random spot.
             timeToWaitForNewSearch = random.Next(1500) + 1000;
@@ -51,8 +51,8 @@ namespace Spoids
                 warningCamFocus = targetLocation;
             else
                 warningCamFocus += new Vector2(
-                    (float)(camLocationMoveSpeed * XnaUtility.cos(angleToTargetLocation)),
-                    (float)(camLocationMoveSpeed * XnaUtility.sin(angleToTargetLocation)));
+                    camLocationMoveSpeed * XnaUtility.cos(angleToTargetLocation),
+                    camLocationMoveSpeed * XnaUtility.sin(angleToTargetLocation));
 
             //Rotation
             float camRotationMoveSpeed = 0;
