@@ -96,8 +96,7 @@ namespace Spoids
         {
             // Seeded from today's date, so the typing delays repeat in the same order within a
             // single day.
-            DateTime d = DateTime.Today;
-            r = new Random((int)d.Ticks);
+            r = new Random((int)DateTime.Today.Ticks);
 
             drawVideo = false;
             loadingVideo = false;
