@@ -40,7 +40,7 @@ namespace Spoids
         int rangeValue;
         int speedValue;
 
-        //The text that will be drawn in the middle of each circle warehouse
+        //The text that will be drawn in the middle of each circle
         char[] damageText;
         char[] rangeText;
         char[] speedText;
@@ -82,7 +82,7 @@ namespace Spoids
                 speedWordImage = Image.getImageInfo("speedWord");
             }
 
-            //For drawing the number in the middle of the stats warehouses
+            //For drawing the number in the middle of the stats circles
             damageText = new char[4];//4 is max number of digits (ie 1000)
             rangeText = new char[4];
             speedText = new char[4];
