@@ -117,11 +117,11 @@ namespace Spoids
 				capacity = sharedLoadingCapacity;
 				for (int i = tID; i < capacity; i+=NUM_THREADS)
 				{
-					object bcc = Activator.CreateInstance(sharedObjectType);
+					object instance = Activator.CreateInstance(sharedObjectType);
 					// Stack<T> is not thread-safe, so the pushes from all loaders are serialised.
 					lock (ThreadLocks.objectPoolLoadingLock)
 					{
-						sharedLoadingList.Push(bcc);
+						sharedLoadingList.Push(instance);
 					}
 				}
 				loadingThreadWaitSignal[tID].Set();
