@@ -63,7 +63,7 @@ namespace Spoids
 
             // Each call moves the offset by one step. The speed depends on how often this is
             // called, not on the elapsed time.
-            this.xCoordOffset += (float)(offsetSlide * Math.Sign(coordDistRemaining));
+            this.xCoordOffset += offsetSlide * Math.Sign(coordDistRemaining);
 
             // A step that passes the target flips the sign of the remaining distance, so the
             // offset snaps onto the target instead of swinging back and forth around it. When the
@@ -95,7 +95,7 @@ namespace Spoids
                 offsetSlide = (float)18.0;
             }
 
-            this.yCoordOffset += (float)(offsetSlide * Math.Sign(coordDistRemaining));
+            this.yCoordOffset += offsetSlide * Math.Sign(coordDistRemaining);
 
             if (Math.Sign(coordDistRemaining) != Math.Sign(this.targetYCoordOffset - this.yCoordOffset))
             {
