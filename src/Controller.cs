@@ -828,7 +828,7 @@ namespace Spoids
             {
                 return false;
             }
-            bool listening = false;
+            bool pressed = false;
             if (this.keyboardButtons.ContainsKey((int)button))
             {
                 List<Keys> list = this.keyboardButtons[(int)button];
@@ -838,18 +838,18 @@ namespace Spoids
                     // same action fire only on their first frame.
                     if ((!this.oldKeyboardState.IsKeyDown(keys) && this.currentKeyboardState.IsKeyDown(keys)) || ((this.currentKeyboardState.IsKeyDown(keys) && (keys == this.lastKeyboardKey)) && this.repeat))
                     {
-                        listening = true;
+                        pressed = true;
                     }
                 }
             }
-            if ((!listening && this.mouseButtons.ContainsKey((int)button)) && ((this.getMouseButton(this.oldMouseState, this.mouseButtons[(int)button]) == ButtonState.Released) && (this.getMouseButton(this.currentMouseState, this.mouseButtons[(int)button]) == ButtonState.Pressed)))
+            if ((!pressed && this.mouseButtons.ContainsKey((int)button)) && ((this.getMouseButton(this.oldMouseState, this.mouseButtons[(int)button]) == ButtonState.Released) && (this.getMouseButton(this.currentMouseState, this.mouseButtons[(int)button]) == ButtonState.Pressed)))
             {
-                listening = true;
+                pressed = true;
             }
             // A negative offset is mirrored so one comparison serves both directions. With an
             // offset of −120, a wheel change of −240 becomes 240 ≥ 120 and fires. A change of −60
             // in one frame (less than a notch) does not fire.
-            if (!listening && this.scrollValues.ContainsKey((int)button))
+            if (!pressed && this.scrollValues.ContainsKey((int)button))
             {
                 int scrollDelta = this.currentMouseState.ScrollWheelValue - this.oldMouseState.ScrollWheelValue;
                 int scrollOffset = this.scrollValues[(int)button];
@@ -860,20 +860,20 @@ namespace Spoids
                 }
                 if (scrollDelta >= scrollOffset)
                 {
-                    listening = true;
+                    pressed = true;
                 }
             }
             if (testController)
             {
-                if (!listening && this.gamepadButtons.ContainsKey((int)button))
+                if (!pressed && this.gamepadButtons.ContainsKey((int)button))
                 {
                     Buttons gpButton = this.gamepadButtons[(int)button];
                     if ((!this.oldGamePadState.IsButtonDown(gpButton) && this.currentGamePadState.IsButtonDown(gpButton)) || ((this.currentGamePadState.IsButtonDown(gpButton) && (gpButton == this.lastButtonPressed)) && (this.repeat && this.lastButtonWasGamepad)))
                     {
-                        listening = true;
+                        pressed = true;
                     }
                 }
-                if (!listening && this.thumbStickValues.ContainsKey((int)button))
+                if (!pressed && this.thumbStickValues.ContainsKey((int)button))
                 {
                     JoystickValues values = this.thumbStickValues[(int)button];
                     // Repeats for a positive threshold apply only when the last tracked stick
@@ -883,24 +883,24 @@ namespace Spoids
                     {
                         if ((this.getOldJoystickValue(values.stick, values.axis) < values.percentToTrigger) && (this.getCurrentJoystickValue(values.stick, values.axis) >= values.percentToTrigger))
                         {
-                            listening = true;
+                            pressed = true;
                         }
                         else if (((this.getCurrentJoystickValue(values.stick, values.axis) >= values.percentToTrigger) && this.lastButtonWasJoystick) && (this.repeat && ((((values.stick == Joystick.LEFT) && (values.axis == JoystickAxis.X)) && (this.lastJoystickPressed == JoystickIdentifier.LEFT_STICK_RIGHT)) || (((values.stick == Joystick.LEFT) && (values.axis == JoystickAxis.Y)) && (this.lastJoystickPressed == JoystickIdentifier.LEFT_STICK_UP)))))
                         {
-                            listening = true;
+                            pressed = true;
                         }
                     }
                     else if ((this.getOldJoystickValue(values.stick, values.axis) > values.percentToTrigger) && (this.getCurrentJoystickValue(values.stick, values.axis) <= values.percentToTrigger))
                     {
-                        listening = true;
+                        pressed = true;
                     }
                     else if (((this.getCurrentJoystickValue(values.stick, values.axis) <= values.percentToTrigger) && this.lastButtonWasJoystick) && (this.repeat && ((((values.stick == Joystick.LEFT) && (values.axis == JoystickAxis.X)) && (this.lastJoystickPressed == JoystickIdentifier.LEFT_STICK_LEFT)) || (((values.stick == Joystick.LEFT) && (values.axis == JoystickAxis.Y)) && (this.lastJoystickPressed == JoystickIdentifier.LEFT_STICK_DOWN)))))
                     {
-                        listening = true;
+                        pressed = true;
                     }
                 }
             }
-            return listening;
+            return pressed;
         }
 
         /// <summary>
