@@ -832,11 +832,11 @@ namespace Spoids
             if (this.keyboardButtons.ContainsKey((int)button))
             {
                 List<Keys> list = this.keyboardButtons[(int)button];
-                foreach (Keys keys in list)
+                foreach (Keys key in list)
                 {
                     // The repeat path applies only to lastKeyboardKey. Other keys bound to the
                     // same action fire only on their first frame.
-                    if ((!this.oldKeyboardState.IsKeyDown(keys) && this.currentKeyboardState.IsKeyDown(keys)) || ((this.currentKeyboardState.IsKeyDown(keys) && (keys == this.lastKeyboardKey)) && this.repeat))
+                    if ((!this.oldKeyboardState.IsKeyDown(key) && this.currentKeyboardState.IsKeyDown(key)) || ((this.currentKeyboardState.IsKeyDown(key) && (key == this.lastKeyboardKey)) && this.repeat))
                     {
                         pressed = true;
                     }
@@ -917,9 +917,9 @@ namespace Spoids
             if (this.keyboardButtons.ContainsKey((int)button))
             {
                 List<Keys> list = this.keyboardButtons[(int)button];
-                foreach (Keys keys in list)
+                foreach (Keys key in list)
                 {
-                    if (this.currentKeyboardState.IsKeyDown(keys))
+                    if (this.currentKeyboardState.IsKeyDown(key))
                     {
                         pressing = true;
                     }
