@@ -68,23 +68,23 @@ namespace Spoids
 
 		public static void drawAll()
 		{
-			float positionsdfds = 100;
+			float posX = 100;
 			for (int i = 0; i < endCharacterAsciiValue - startCharacterAsciiValue + 1; i++)
 			{
 				if (outterGlowTextures[i] != null)
 				{
-					Image.draw(outterGlowTextures[i], new Vector2(positionsdfds, 400), textureSizes[i], 0, Color.White);
-					positionsdfds += textureSizes[i].X - spaceRemovedBetweenCharacters;
+					Image.draw(outterGlowTextures[i], new Vector2(posX, 400), textureSizes[i], 0, Color.White);
+					posX += textureSizes[i].X - spaceRemovedBetweenCharacters;
 				}
 			}
 
-			positionsdfds = 100;
+			posX = 100;
 			for (int i = 0; i < endCharacterAsciiValue - startCharacterAsciiValue + 1; i++)
 			{
 				if (innerGlowTextures[i] != null)
 				{
-					Image.draw(innerGlowTextures[i], new Vector2(positionsdfds, 400), textureSizes[i], 0, Color.White);
-					positionsdfds += textureSizes[i].X - spaceRemovedBetweenCharacters;
+					Image.draw(innerGlowTextures[i], new Vector2(posX, 400), textureSizes[i], 0, Color.White);
+					posX += textureSizes[i].X - spaceRemovedBetweenCharacters;
 				}
 			}
 		}
