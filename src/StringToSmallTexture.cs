@@ -38,31 +38,31 @@ namespace Spoids
 			textureSizes = new Vector2[endCharacterAsciiValue - startCharacterAsciiValue + 1];
 
 			longestWidth = 0;
-			int ii = startCharacterAsciiValue;
+			int ascii = startCharacterAsciiValue;
 			for (int i = 0; i < endCharacterAsciiValue - startCharacterAsciiValue + 1; i++)
 			{
-				if (Image.imageInfoExists("ascii" + ii + "_InnerGlow"))
+				if (Image.imageInfoExists("ascii" + ascii + "_InnerGlow"))
 				{
-					innerGlowTextures[ii - startCharacterAsciiValue] = Image.getImageInfo("ascii" + ii + "_InnerGlow");
-					outterGlowTextures[ii - startCharacterAsciiValue] = Image.getImageInfo("ascii" + ii + "_OutterGlow");
+					innerGlowTextures[ascii - startCharacterAsciiValue] = Image.getImageInfo("ascii" + ascii + "_InnerGlow");
+					outterGlowTextures[ascii - startCharacterAsciiValue] = Image.getImageInfo("ascii" + ascii + "_OutterGlow");
 
-					levelSelectInnerGlowTextures[ii - startCharacterAsciiValue] = Image.getImageInfo("LevelSelect_ascii" + ii + "_InnerGlow");
-					levelSelectOutterGlowTextures[ii - startCharacterAsciiValue] = Image.getImageInfo("LevelSelect_ascii" + ii + "_OutterGlow");
+					levelSelectInnerGlowTextures[ascii - startCharacterAsciiValue] = Image.getImageInfo("LevelSelect_ascii" + ascii + "_InnerGlow");
+					levelSelectOutterGlowTextures[ascii - startCharacterAsciiValue] = Image.getImageInfo("LevelSelect_ascii" + ascii + "_OutterGlow");
 
-					Vector2 v = Image.getImageInfo("ascii" + ii + "_OutterGlow").textureSize;
+					Vector2 v = Image.getImageInfo("ascii" + ascii + "_OutterGlow").textureSize;
 					// Layout size is the outer-glow texture size divided by 1.5; characters
 					// without textures keep a zero size.
-					textureSizes[ii - startCharacterAsciiValue] = new Vector2(v.X / 1.5f, v.Y / 1.5f);
+					textureSizes[ascii - startCharacterAsciiValue] = new Vector2(v.X / 1.5f, v.Y / 1.5f);
 				}
 				else
 				{
 					// Characters without textures get empty inner-glow entries and no outer-glow
 					// entry.
-					innerGlowTextures[ii - startCharacterAsciiValue] = new ImageInfo(null, Vector2.Zero, Vector2.Zero, Vector2.Zero);
-					levelSelectInnerGlowTextures[ii - startCharacterAsciiValue] = new ImageInfo(null, Vector2.Zero, Vector2.Zero, Vector2.Zero);
+					innerGlowTextures[ascii - startCharacterAsciiValue] = new ImageInfo(null, Vector2.Zero, Vector2.Zero, Vector2.Zero);
+					levelSelectInnerGlowTextures[ascii - startCharacterAsciiValue] = new ImageInfo(null, Vector2.Zero, Vector2.Zero, Vector2.Zero);
 				}
 
-				ii++;
+				ascii++;
 			}
 		}
 
