@@ -882,8 +882,8 @@ namespace Spoids
 
         public static void renderTarget(int start, int end)
         {   
-            float pixelOffsetX = (float)ScreenConstants.COORD_WIDTH / windowSizeX;
-            float pixelOffsetY = (float)ScreenConstants.COORD_HEIGHT / windowSizeY;
+            float pixelOffsetX = ScreenConstants.COORD_WIDTH / windowSizeX;
+            float pixelOffsetY = ScreenConstants.COORD_HEIGHT / windowSizeY;
             // Opened only so the End on the first entry has a matching Begin.
             sb.Begin(SpriteSortMode.Deferred, BlendState.AlphaBlend, mySamplerState, null, RasterizerState.CullClockwise, null, projectionDrawMatrix);
             bool noScale = false;
