@@ -78,8 +78,7 @@ namespace Spoids
         /// </summary>
         public static void verifyScreenSize()
         {
-            Viewport v = gv.Viewport;
-            if (v.Width != GameSettings.windowWidth || gv.Viewport.Height != GameSettings.windowHeight)
+            if (gv.Viewport.Width != GameSettings.windowWidth || gv.Viewport.Height != GameSettings.windowHeight)
             {
                 refreshWindowMode();
             }
