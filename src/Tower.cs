@@ -16,7 +16,7 @@ namespace Spoids
         // for our methods that find random numbers.
         static Random random = new Random((int)DateTime.Now.Ticks);
         static float TWO_PI = 6.2831855f;
-        static float TWO_OVER_PI = 1.5707964f;
+        static float PI_OVER_TWO = 1.5707964f;
         public static bool spoidCreatedThisFrame = false;
 
         protected const float LENGTH = 30;  // length in pixels of tower's width (assuming tower is square)
@@ -137,7 +137,7 @@ namespace Spoids
             this.canHaveRangeAmplified = true;
             this.focus = null;
             this.kills = 0;
-            this.idleAngle = TWO_OVER_PI;
+            this.idleAngle = PI_OVER_TWO;
             lock (random)
             {
                 // The initial idle delay is 1250 to 2749 ms; the lock guards the shared Random.
