@@ -15,8 +15,8 @@ namespace Spoids
     {
         // for our methods that find random numbers.
         static Random random = new Random((int)DateTime.Now.Ticks);
-        static float TWO_PI = 6.2831855f;
-        static float PI_OVER_TWO = 1.5707964f;
+        static float TWO_PI = MathHelper.TwoPi;
+        static float PI_OVER_TWO = MathHelper.PiOver2;
         public static bool spoidCreatedThisFrame = false;
 
         protected const float LENGTH = 30;  // length in pixels of tower's width (assuming tower is square)
