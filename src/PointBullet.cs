@@ -93,8 +93,8 @@ namespace Spoids
             if (target != null)
                 moveAngle = XnaUtility.calcAngle(ref position, ref target.position);
             previousMoveAngle = moveAngle;
-            cosOfAngle = (float)XnaUtility.cos(moveAngle);
-            sinOfAngle = (float)XnaUtility.sin(moveAngle);
+            cosOfAngle = XnaUtility.cos(moveAngle);
+            sinOfAngle = XnaUtility.sin(moveAngle);
 
         }
 
@@ -276,8 +276,8 @@ namespace Spoids
             else
             {
                 // move bullet
-                position.X += (float)(speed * cosOfAngle);
-                position.Y += (float)(speed * sinOfAngle);
+                position.X += speed * cosOfAngle;
+                position.Y += speed * sinOfAngle;
 
                 // speed up bullet
                 if (speed < maxSpeed)
@@ -293,8 +293,8 @@ namespace Spoids
             // next update.
             if (previousMoveAngle != moveAngle)
             {
-                cosOfAngle = (float)XnaUtility.cos(moveAngle);
-                sinOfAngle = (float)XnaUtility.sin(moveAngle);
+                cosOfAngle = XnaUtility.cos(moveAngle);
+                sinOfAngle = XnaUtility.sin(moveAngle);
             }
 
             previousMoveAngle = moveAngle;

@@ -120,15 +120,15 @@ namespace Spoids
         {
             // The top is drawn moved against its facing by recoilOffset, so it slides backward
             // along the barrel line.
-            Vector2 positionOffset = new Vector2(recoilOffset * (float)XnaUtility.cos(angle), recoilOffset * (float)XnaUtility.sin(angle));
+            Vector2 positionOffset = new Vector2(recoilOffset * XnaUtility.cos(angle), recoilOffset * XnaUtility.sin(angle));
             Color colorToUse = Color.White * towerAlpha;
 
             Image.drawCenteredPreSized(turretBaseImage, center, baseSize, false, 0f, colorToUse);
             Image.drawCenteredPreSized(turretImage, center - positionOffset, topSize, false, angle - PI_OVER_TWO, colorToUse);
 
             // The flash is placed 20 units out along the barrel and is not moved by recoil.
-            Vector2 barrelDrawPos = new Vector2(center.X + 20 * (float)XnaUtility.cos(angle),
-                                                center.Y + 20 * (float)XnaUtility.sin(angle));
+            Vector2 barrelDrawPos = new Vector2(center.X + 20 * XnaUtility.cos(angle),
+                                                center.Y + 20 * XnaUtility.sin(angle));
 
             Image.drawCentered(muzzleFlashImage,
                                barrelDrawPos,
@@ -170,8 +170,8 @@ namespace Spoids
             recoilingBack = true;
 
             //Fire from the tip of the barrel
-            Vector2 positionToFireFrom = new Vector2(baseTile.Center().X + 13 * (float)XnaUtility.cos(angle),
-                                                     baseTile.Center().Y + 13 * (float)XnaUtility.sin(angle));
+            Vector2 positionToFireFrom = new Vector2(baseTile.Center().X + 13 * XnaUtility.cos(angle),
+                                                     baseTile.Center().Y + 13 * XnaUtility.sin(angle));
 
             //Fire a bullet
             PulseLaserBullet firedBullet = (PulseLaserBullet)ObjectPool.getObject(typeof(PulseLaserBullet));

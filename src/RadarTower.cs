@@ -269,7 +269,7 @@ namespace Spoids
             //Update radar glow
             if (glowUp)
             {
-                radarLinesGlow = (float)Math.Min(1.0f, radarLinesGlow + .005f);
+                radarLinesGlow = Math.Min(1.0f, radarLinesGlow + .005f);
                 if (radarLinesGlow == 1f)
                 {
                     glowUp = false;
@@ -277,7 +277,7 @@ namespace Spoids
             }
             else
             {
-                radarLinesGlow = (float)Math.Max(0.9f, radarLinesGlow - .005f);
+                radarLinesGlow = Math.Max(0.9f, radarLinesGlow - .005f);
                 if (radarLinesGlow <= 0.9f)
                 {
                     glowUp = true;
@@ -304,7 +304,7 @@ namespace Spoids
                 // fade.
                 if (!XnaUtility.runningSlowly)
                 {
-                    radarEnemies.Add(new RadarEnemy(1f, new Vector2((float)XnaUtility.cos(radarAngle - MathHelper.PiOver2) * w, (float)XnaUtility.sin(radarAngle - MathHelper.PiOver2) * w)));
+                    radarEnemies.Add(new RadarEnemy(1f, new Vector2(XnaUtility.cos(radarAngle - MathHelper.PiOver2) * w, XnaUtility.sin(radarAngle - MathHelper.PiOver2) * w)));
                 }
             }
 
@@ -369,7 +369,7 @@ namespace Spoids
         {
             RadarTowerBullet rtb = (RadarTowerBullet)ObjectPool.getObject(typeof(RadarTowerBullet));
             // Enemy checks are enabled only when the wait counter has reached zero.
-            rtb.init(this, enemies, (float)range, timeToReveal, framesToWaitBeforeCheckingEnemies == 0, radarAngle, leftXBoundingBoxValue, rightXBoundingBoxValue, lowerYBoundingBoxValue, upperYBoundingBoxValue);
+            rtb.init(this, enemies, range, timeToReveal, framesToWaitBeforeCheckingEnemies == 0, radarAngle, leftXBoundingBoxValue, rightXBoundingBoxValue, lowerYBoundingBoxValue, upperYBoundingBoxValue);
 
             lock (ThreadLocks.bulletsLock)
             {

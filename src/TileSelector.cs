@@ -249,8 +249,8 @@ namespace Spoids
 
                     // The cursor moves speedModifier pixels along the line toward the destination
                     // each update.
-                    currentPosition.X = currentPosition.X + (float)XnaUtility.cos(angle) * speedModifier;
-                    currentPosition.Y = currentPosition.Y + (float)XnaUtility.sin(angle) * speedModifier;
+                    currentPosition.X = currentPosition.X + XnaUtility.cos(angle) * speedModifier;
+                    currentPosition.Y = currentPosition.Y + XnaUtility.sin(angle) * speedModifier;
                 }
             }
 

@@ -938,7 +938,7 @@ namespace Spoids
                 }
                 else
                 {
-                    killCamFocus += new Vector2((float)(camMoveSpeed * XnaUtility.cos(angle)), (float)(camMoveSpeed * XnaUtility.sin (angle)));
+                    killCamFocus += new Vector2(camMoveSpeed * XnaUtility.cos(angle), camMoveSpeed * XnaUtility.sin (angle));
                 }
             }
             else
@@ -947,11 +947,11 @@ namespace Spoids
                 // barrel angle; other towers glide towards it.
                 if (GetType() == typeof(RadarTower))
                 {   // sorry spoids
-                    killCamFocus = new Vector2((float)(XnaUtility.cos(this.angle) * this.range) + this.center.X, (float)(XnaUtility.sin(this.angle) * this.range) + center.Y);
+                    killCamFocus = new Vector2(XnaUtility.cos(this.angle) * this.range + this.center.X, XnaUtility.sin(this.angle) * this.range + center.Y);
                 }
                 else
                 {
-                    Vector2 moveTowards = new Vector2 ((float)(XnaUtility.cos(this.angle) * this.range) + this.center.X, (float)(XnaUtility.sin(this.angle) * this.range) + center.Y);
+                    Vector2 moveTowards = new Vector2 (XnaUtility.cos(this.angle) * this.range + this.center.X, XnaUtility.sin(this.angle) * this.range + center.Y);
                     dist = XnaUtility.squaredDistanceBetween(ref killCamFocus, ref moveTowards);
                     if (dist <= camMoveSpeed * camMoveSpeed)
                     {
@@ -960,7 +960,7 @@ namespace Spoids
                     else
                     {
                         angle = XnaUtility.calcAngle(ref killCamFocus, ref moveTowards);
-                        killCamFocus += new Vector2((float)(camMoveSpeed * XnaUtility.cos(angle)), (float)(camMoveSpeed * XnaUtility.sin(angle)));
+                        killCamFocus += new Vector2(camMoveSpeed * XnaUtility.cos(angle), camMoveSpeed * XnaUtility.sin(angle));
                     }
                 }
             }
@@ -968,7 +968,7 @@ namespace Spoids
 
         public float getTimeSinceShot()
         {
-            return (float)(timeSinceShot / 1000f);
+            return timeSinceShot / 1000f;
         }
     }
 }

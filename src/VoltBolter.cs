@@ -157,7 +157,7 @@ namespace Spoids
 				s = (int)XnaUtility.frameNumber + (int)killCamFocus.X + (int)killCamFocus.Y;
 				angleChange = ((s & 63) / 63F) * MathHelper.TwoPi;
 				flipped = (s & 1) != 0;
-								this.electricityCenterAngle = ((int)(s & 3)) * MathHelper.PiOver2;
+								this.electricityCenterAngle = (s & 3) * MathHelper.PiOver2;
 
 
 				surroundingLightning.Add(new SurroundingLightning(angleChange, 1.0F, flipped));
