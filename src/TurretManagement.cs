@@ -65,7 +65,7 @@ namespace Spoids
             if (t.getBuyPrice() > Player.getMoney() && !XnaUtility.isDebug())
                 return false;
 
-            Tower newEnemy = null;
+            Tower newTower = null;
 
             // The passed tower serves only as a type template; a fresh instance of the same type
             // is taken from the object pool and placed on the selected tile.
@@ -75,61 +75,61 @@ namespace Spoids
             {
                 PulseLaser pl = ((PulseLaser)ObjectPool.getObject(typeof(PulseLaser)));
                 pl.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = pl;
+                newTower = pl;
             }
             else if (typeOfTurret == typeof(BurstLauncher))
             {
                 BurstLauncher bl = ((BurstLauncher)ObjectPool.getObject(typeof(BurstLauncher)));
                 bl.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = bl;
+                newTower = bl;
             }
             else if (typeOfTurret == typeof(EMPGenerator))
             {
                 EMPGenerator emp = ((EMPGenerator)ObjectPool.getObject(typeof(EMPGenerator)));
                 emp.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = emp;
+                newTower = emp;
             }
             else if (typeOfTurret == typeof(RadarTower))
             {
                 RadarTower radar = ((RadarTower)ObjectPool.getObject(typeof(RadarTower)));
                 radar.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = radar;
+                newTower = radar;
             }
             else if (typeOfTurret == typeof(HomingMissileTower))
             {
                 HomingMissileTower homingMissileTower = ((HomingMissileTower)ObjectPool.getObject(typeof(HomingMissileTower)));
                 homingMissileTower.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = homingMissileTower;
+                newTower = homingMissileTower;
             }
             else if (typeOfTurret == typeof(VoltBolter))
             {
                 VoltBolter voltBolter = ((VoltBolter)ObjectPool.getObject(typeof(VoltBolter)));
                 voltBolter.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = voltBolter;
+                newTower = voltBolter;
             }
             else if (typeOfTurret == typeof(BeamCannon))
             {
                 BeamCannon beamCannon = ((BeamCannon)ObjectPool.getObject(typeof(BeamCannon)));
                 beamCannon.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = beamCannon;
+                newTower = beamCannon;
             }
             else if (typeOfTurret == typeof(HeatRay))
             {
                 HeatRay heatRay= ((HeatRay)ObjectPool.getObject(typeof(HeatRay)));
                 heatRay.init(selector.selectedTile(), enemies, bullets);
-                newEnemy = heatRay;
+                newTower = heatRay;
             }
 
             // Only types matched above set the new tower; any other Tower subclass leaves it null,
             // which fails here after the tile has already been marked.
             selector.selectedTile().state.status = TileState.TileStatus.TURRETBASE;
-            selector.selectedTile().turretOnTile = newEnemy;
+            selector.selectedTile().turretOnTile = newTower;
 
             // Money is charged from the pooled instance's price, not from the template that passed
             // the affordability check.
-            Player.subtractMoney(newEnemy.getBuyPrice());
+            Player.subtractMoney(newTower.getBuyPrice());
 
-            turrets.Add(newEnemy);
+            turrets.Add(newTower);
 
             // Stays true after this call; nothing in this class clears it.
             newTurretBought = true;
