@@ -71,12 +71,12 @@ namespace Spoids
                 // update. The ring therefore widens twice between checks.
                 if (updateThisFrame)
                 {
-                    int enemiesChecked = PlayingGame.enemiesStart;
+                    int enemiesIndex = PlayingGame.enemiesStart;
                     for (int i = 0; i < PlayingGame.numEnemies; i++)
                     {
-                        Enemy e = enemies[enemiesChecked];
+                        Enemy e = enemies[enemiesIndex];
                         // The & 1023 wrap assumes an enemies array of 1024.
-                        enemiesChecked = (enemiesChecked + 1) & 1023;
+                        enemiesIndex = (enemiesIndex + 1) & 1023;
                         // A cheap box test comes before the squared distance.
                         if (e.position.X < leftXBoundingBoxValue || e.position.X > rightXBoundingBoxValue ||
                             e.position.Y < lowerYBoundingBoxValue || e.position.Y > upperYBoundingBoxValue)
