@@ -61,7 +61,7 @@ namespace Spoids
         public static void reset()
         {
             money = 350;
-            health = 20;
+            health = MAX_HEALTH;
             inGameState = PlayerState.MOVING;
             lost = false;
             score = 0;
