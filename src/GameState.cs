@@ -46,19 +46,19 @@ namespace Spoids
             // units away gives a step of 18 and 450 gives 70.
             if (Math.Abs(coordDistRemaining) > 400.0)
             {
-                offsetSlide = (float)70.0;
+                offsetSlide = 70f;
             }
             else if (Math.Abs(coordDistRemaining) > 300.0)
             {
-                offsetSlide = (float)40.0;
+                offsetSlide = 40f;
             }
             else if (Math.Abs(coordDistRemaining) > 200.0)
             {
-                offsetSlide = (float)35.0;
+                offsetSlide = 35f;
             }
             else if (Math.Abs(coordDistRemaining) > 100.0)
             {
-                offsetSlide = (float)18.0;
+                offsetSlide = 18f;
             }
 
             // Each call moves the offset by one step. The speed depends on how often this is
@@ -80,19 +80,19 @@ namespace Spoids
             // so vertical slides run slower at long range.
             if (Math.Abs(coordDistRemaining) > 400.0)
             {
-                offsetSlide = (float)62.0;
+                offsetSlide = 62f;
             }
             else if (Math.Abs(coordDistRemaining) > 300.0)
             {
-                offsetSlide = (float)37.0;
+                offsetSlide = 37f;
             }
             else if (Math.Abs(coordDistRemaining) > 200.0)
             {
-                offsetSlide = (float)31.0;
+                offsetSlide = 31f;
             }
             else if (Math.Abs(coordDistRemaining) > 100.0)
             {
-                offsetSlide = (float)18.0;
+                offsetSlide = 18f;
             }
 
             this.yCoordOffset += offsetSlide * Math.Sign(coordDistRemaining);

@@ -33,8 +33,8 @@ namespace Spoids{
 			connection.setConnectionParameters(user, pass, server, dataBase);
 			
 			//Postion calculation
-			float x = ((XnaUtility.rightCoord() - XnaUtility.leftCoord())/(float)2);
-			float y = ((XnaUtility.topCoord() - XnaUtility.bottomCoord())/(float)2);
+			float x = ((XnaUtility.rightCoord() - XnaUtility.leftCoord())/2f);
+			float y = ((XnaUtility.topCoord() - XnaUtility.bottomCoord())/2f);
 			
 			//Class variable declaration
 			alpha = 0;
