@@ -76,8 +76,8 @@ namespace Spoids{
 			
 			string writeString = "";
 			if(XnaUtility.isDebug()){
-				// In debug builds this shows the first connection message, so the messages list
-				// must hold at least one entry.
+				// In debug builds this shows the latest connection message (the top of the stack), so
+				// the stack must hold at least one entry.
 				writeString = connection.messages.ElementAt(0);
 			}else{
 				writeString = "Connecting . . .";
