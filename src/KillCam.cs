@@ -46,7 +46,7 @@ namespace Spoids
 			// FireBallTurret keeps the previous rotation instead of turning with the turret.
 			if(turret.GetType() != typeof(FireBallTurret))
 			{
-				this.angle = -turret.angle + 1.57079637f;
+				this.angle = -turret.angle + MathHelper.PiOver2;
 			}
 		}
 		public override void update(int milliseconds)

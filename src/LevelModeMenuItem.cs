@@ -185,7 +185,7 @@ internal class LevelModeMenuItem : MenuItem
 		this.choiceMenu.setReferenceLocation(new Vector2(pos.X + 10f, pos.Y + 21f));
 		// This pair of LED bars sits on opposite corners; the first is rotated by pi so it mirrors
 		// the second.
-		Image.drawCentered("levelSelectMessageContainerLED", new Vector2(pos.X + 29f, pos.Y + 101f), new Vector2(210.6f, 31.5f), 3.14159274f, c * this.glowAlpha);
+		Image.drawCentered("levelSelectMessageContainerLED", new Vector2(pos.X + 29f, pos.Y + 101f), new Vector2(210.6f, 31.5f), MathHelper.Pi, c * this.glowAlpha);
 		Image.drawCentered("levelSelectMessageContainerLED", new Vector2(pos.X - 29f, pos.Y - 101f), new Vector2(210.6f, 31.5f), 0f, c * this.glowAlpha);
 		Image.drawCentered("levelSelectUnreadMessagesContainer", pos, new Vector2(384.6f, 215.3f), c);
 		for (int i = 0; i < 5; i++)

@@ -124,17 +124,17 @@ namespace Spoids
                             if (i == 0)
                             {
                                 ParticleEffectManager.doUIEffect(ParticleEffectType.OBJECTIVE_1_COMPLETE,
-                                    new Vector2(1167, 463 - loweredStart), 0, 6.2831855f);
+                                    new Vector2(1167, 463 - loweredStart), 0, MathHelper.TwoPi);
                             }
                             else if (i == 1 && Player.getLevelPlaying() < 8)
                             {
                                 ParticleEffectManager.doUIEffect(ParticleEffectType.OBJECTIVE_2_COMPLETE,
-                                    new Vector2(1167, 427 - loweredStart), 0, 6.2831855f);
+                                    new Vector2(1167, 427 - loweredStart), 0, MathHelper.TwoPi);
                             }
                             else if(i == 2 && Player.getLevelPlaying() < 8)
                             {
                                 ParticleEffectManager.doUIEffect(ParticleEffectType.OBJECTIVE_3_COMPLETE,
-                                    new Vector2(1167, 391 - loweredStart), 0, 6.2831855f);
+                                    new Vector2(1167, 391 - loweredStart), 0, MathHelper.TwoPi);
                             }
                         }
                     }

@@ -68,20 +68,20 @@ namespace Spoids
 		public static void update(int milliseconds)
 		{
 			MedalVisuals.spinAngles[0] += 0.05f;
-			if(MedalVisuals.spinAngles[0] > 6.28318548f)
+			if(MedalVisuals.spinAngles[0] > MathHelper.TwoPi)
 			{
-				MedalVisuals.spinAngles[0] -= 6.28318548f;
+				MedalVisuals.spinAngles[0] -= MathHelper.TwoPi;
 			}
 			// The outer line turns the opposite way to the other two.
 			MedalVisuals.spinAngles[1] -= 0.04f;
 			if(MedalVisuals.spinAngles[1] < 0f)
 			{
-				MedalVisuals.spinAngles[1] += 6.28318548f;
+				MedalVisuals.spinAngles[1] += MathHelper.TwoPi;
 			}
 			MedalVisuals.spinAngles[2] += 0.035f;
-			if(MedalVisuals.spinAngles[2] > 6.28318548f)
+			if(MedalVisuals.spinAngles[2] > MathHelper.TwoPi)
 			{
-				MedalVisuals.spinAngles[2] -= 6.28318548f;
+				MedalVisuals.spinAngles[2] -= MathHelper.TwoPi;
 			}
 		}
         public static void draw(MedalType type, Vector2 pos, float scale, float glowAmount, float alpha)
