@@ -85,7 +85,7 @@ namespace Spoids
             {
                 // The clamp makes the value land exactly on 0.35, so the equality test below can
                 // fire despite float drift.
-                flashAlpha = (float)Math.Max(0.35F, flashAlpha - 0.025F);
+                flashAlpha = Math.Max(0.35F, flashAlpha - 0.025F);
 
                 if (flashAlpha == 0.35F)
                 {
