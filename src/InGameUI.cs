@@ -734,22 +734,22 @@ namespace Spoids
             }
 
 
-            ImageInfo i = this.waveDetailsUI.scanner.getIncomingEnemyImage();
-            ImageInfo i1 = this.waveDetailsUI.scanner.getSecondIncomingEnemyImage();
+            ImageInfo incomingImage = this.waveDetailsUI.scanner.getIncomingEnemyImage();
+            ImageInfo secondIncomingImage = this.waveDetailsUI.scanner.getSecondIncomingEnemyImage();
             // When the scanner's images change, the old pair first fades out at 0.02 per frame,
             // about 50 frames from 1.0. The new pair is latched only once the fade reaches exactly
             // 0, and incomingFade then jumps back to 1. init sets incomingFade to 0, so the first
             // enemies latch at once.
-            if (this.currentScannerEnemyImage != i || this.nextScannerEnemyImage != i1)
+            if (this.currentScannerEnemyImage != incomingImage || this.nextScannerEnemyImage != secondIncomingImage)
             {
                 this.fadeIncomingImages = true;
                 // The exact float comparison holds because Math.Max clamps the value to 0.0f.
                 if (this.incomingFade == 0.0f)
                 {
                     this.fadeIncomingImages = false;
-                    this.currentScannerEnemyImage = i;
+                    this.currentScannerEnemyImage = incomingImage;
                     this.currentScannerEnemyName = this.waveDetailsUI.scanner.getIncomingEnemy();
-                    this.nextScannerEnemyImage = i1;
+                    this.nextScannerEnemyImage = secondIncomingImage;
                     this.nextScannerEnemyName = this.waveDetailsUI.scanner.getSecondIncomingEnemy();
                     this.incomingFade = 1.0f;
                 }
