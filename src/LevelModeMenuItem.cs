@@ -212,8 +212,8 @@ internal class LevelModeMenuItem : MenuItem
 		StringToLargeTexture.drawCentered(LevelModeMenuItem.unlimitedWavesText, 0.65f, new Vector2(pos.X, pos.Y - 40f), true, color);
 		// The value is 1 when this row is centred in the parent menu and falls to 0 one
 		// item-spacing away. It is squared so the dark band fades out quickly.
-		float num = 1f - Math.Abs(pos.Y - this.parentMenu.referenceLocation.Y) / this.parentMenu.getDistanceBetweenItems();
-		Image.drawCentered("blurSquare", new Vector2(pos.X, ScreenConstants.CENTER_Y - 180f), new Vector2(800f, 45f), 0f, Color.Black * (this.glowAlpha * num * num));
+		float closenessToCenter = 1f - Math.Abs(pos.Y - this.parentMenu.referenceLocation.Y) / this.parentMenu.getDistanceBetweenItems();
+		Image.drawCentered("blurSquare", new Vector2(pos.X, ScreenConstants.CENTER_Y - 180f), new Vector2(800f, 45f), 0f, Color.Black * (this.glowAlpha * closenessToCenter * closenessToCenter));
 		if (this.choiceMenu.getSelectedIndex() == 0)
 		{
 			if (this.infiniteModeUnlocked)
