@@ -3,7 +3,7 @@ namespace Spoids{
 	internal class Enemy{
 		public Vector2 position;
 		public float size = 18, halfSize = 9, speed;
-		protected float angle, moveAngle, ac, ad;
+		protected float angle, moveAngle, moveCos, moveSin;
 		protected PathNode nodeToTravelTo;
 		protected Path path;
 		protected int damageToPlayerHealth = 1;
@@ -120,15 +120,15 @@ namespace Spoids{
 			healthBar.inverseMaxShields = 0f;
 			healthBar.setAlpha(0);
 			
-			// Enemies spawn on the start node and head for the node after it; moveAngle, ac and ad
-			// must be set here because handleMoving steps along (ac, ad) before any node is
-			// reached.
+			// Enemies spawn on the start node and head for the node after it; moveAngle, moveCos and
+			// moveSin must be set here because handleMoving steps along (moveCos, moveSin) before any
+			// node is reached.
 			nodeToTravelTo = path.nextNode(path.getStart());
 			reachedEnd = false;
 			distanceFromEnd = path.totalDistance;
 			moveAngle = XnaUtility.calcAngle(ref position, ref nodeToTravelTo.center);
-			ac = (float)XnaUtility.cos(moveAngle);
-			ad = (float)XnaUtility.sin(moveAngle);
+			moveCos = (float)XnaUtility.cos(moveAngle);
+			moveSin = (float)XnaUtility.sin(moveAngle);
 		}
 		
 		/// <summary>
@@ -201,12 +201,12 @@ namespace Spoids{
 					}else if(moveAngle < 0){
 						moveAngle += TWO_PI;
 					}
-					ac = (float)XnaUtility.cos(moveAngle);
-					ad = (float)XnaUtility.sin(moveAngle);
+					moveCos = (float)XnaUtility.cos(moveAngle);
+					moveSin = (float)XnaUtility.sin(moveAngle);
 				}else if(difference != 0){
 					moveAngle = newAngle;
-					ac = (float)XnaUtility.cos(moveAngle);
-					ad = (float)XnaUtility.sin(moveAngle);
+					moveCos = (float)XnaUtility.cos(moveAngle);
+					moveSin = (float)XnaUtility.sin(moveAngle);
 				}
 			}
 		}
@@ -229,7 +229,7 @@ namespace Spoids{
 				}
 				destinationReached = true;
 			}else{
-				position += new Vector2((float)(dist*ac), (float)(dist*ad));
+				position += new Vector2((float)(dist*moveCos), (float)(dist*moveSin));
 			}
 			
 			
@@ -247,8 +247,8 @@ namespace Spoids{
 				// handleNodeFacingRotation instead.
 				if(!flying && !reachedEnd){
 					moveAngle = XnaUtility.calcAngle(ref position, ref nodeToTravelTo.center);
-					ac = (float)XnaUtility.cos(moveAngle);
-					ad = (float)XnaUtility.sin(moveAngle);
+					moveCos = (float)XnaUtility.cos(moveAngle);
+					moveSin = (float)XnaUtility.sin(moveAngle);
 				}
 			}
 		}
@@ -398,8 +398,8 @@ namespace Spoids{
 			this.nodeToTravelTo = node;
 			this.distanceFromEnd = distanceToEnd;
 			this.moveAngle = movingAngle;
-			this.ac = (float)XnaUtility.cos(movingAngle);
-			this.ad = (float)XnaUtility.sin(movingAngle);
+			this.moveCos = (float)XnaUtility.cos(movingAngle);
+			this.moveSin = (float)XnaUtility.sin(movingAngle);
 		}
 		
 		// inline location functions

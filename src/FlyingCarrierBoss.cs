@@ -138,7 +138,7 @@ namespace Spoids
             trailTimer += miliseconds;
             if (trailTimer >= 128)
             {
-                Vector2 temp = new Vector2(ac * 20, ad * 20);
+                Vector2 temp = new Vector2(moveCos * 20, moveSin * 20);
                 // 0.62831855 rad is 36 degrees, so trail particles spread ±36° around the reverse
                 // of moveAngle, every 128 ms.
                 ParticleEffectManager.doEffect(ParticleEffectType.CARRIER_TRAIL, new Vector2(position.X - temp.X, position.Y - temp.Y), moveAngle - MathHelper.Pi - 0.62831855f, moveAngle - MathHelper.Pi + 0.62831855f);

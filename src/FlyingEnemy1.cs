@@ -126,7 +126,7 @@ namespace Spoids
             if (trailTimer >= 64)
             {
                 //Shift the point of origin back behind the enemy.
-                Vector2 offset = new Vector2(ac * 2.0f, ad * 2.0f);
+                Vector2 offset = new Vector2(moveCos * 2.0f, moveSin * 2.0f);
                 // Particles are emitted in a 60 degree cone pointing opposite to moveAngle.
                 ParticleEffectManager.doEffect(ParticleEffectType.CRUISER_TRAIL, new Vector2(position.X - offset.X, position.Y - offset.Y), moveAngle - (float)Math.PI - (float)(Math.PI / 6), moveAngle - (float)Math.PI + (float)(Math.PI / 6));
                 trailTimer -= 64;

@@ -57,7 +57,7 @@ namespace Spoids{
 			// Emits a trail puff every 64 ms, keeping the remainder so the rate holds when frame
 			// times vary; the spray aims backwards within ±30° of the reverse heading.
 			if(trailTimer >= 64f){
-				Vector2 offSet = new Vector2(ac * 2f, ad*2f);
+				Vector2 offSet = new Vector2(moveCos * 2f, moveSin*2f);
 				ParticleEffectManager.doEffect(ParticleEffectType.INTERCEPTOR_TRAIL, new Vector2(position.X - offSet.X, position.Y - offSet.Y), moveAngle - (float)Math.PI - (float)Math.PI / 6f, moveAngle - (float)Math.PI + (float)Math.PI / 6f);
 				trailTimer -= 64f;
 			}
