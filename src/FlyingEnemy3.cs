@@ -96,10 +96,10 @@ internal class FlyingEnemy3 : Enemy
         // still emits only one trail.
         if (this.trailTimer >= 64f)
         {
-            Vector2 vLAST = new Vector2(this.moveCos * 2f, this.moveSin * 2f);
+            Vector2 offset = new Vector2(this.moveCos * 2f, this.moveSin * 2f);
             // The trail is emitted behind the flyer, in a cone of plus or minus 30 degrees around
             // the reverse of moveAngle.
-            ParticleEffectManager.doEffect(ParticleEffectType.JET_TRAIL, new Vector2(this.position.X - vLAST.X, this.position.Y - vLAST.Y), this.moveAngle - 3.14159274f - 0.5235988f, this.moveAngle - 3.14159274f + 0.5235988f);
+            ParticleEffectManager.doEffect(ParticleEffectType.JET_TRAIL, new Vector2(this.position.X - offset.X, this.position.Y - offset.Y), this.moveAngle - 3.14159274f - 0.5235988f, this.moveAngle - 3.14159274f + 0.5235988f);
             this.trailTimer -= 64f;
         }
     }
