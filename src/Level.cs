@@ -87,17 +87,17 @@ namespace Spoids
                 if (xmlFileReader.Name == "Wave")
                 {
                     String waveSet = xmlFileReader.GetAttribute("set");
-                    // Child elements are read in a fixed order: count, type, initial delay,
-                    // health, enemy delay, path index, path name.
+                    // Child elements are read in a fixed order: wave number, type, initial delay,
+                    // health, count, delay between enemies, path name.
                     xmlFileReader.Read();
-                    int num = xmlFileReader.ReadElementContentAsInt();
+                    int waveNumber = xmlFileReader.ReadElementContentAsInt();
                     String type = xmlFileReader.ReadElementContentAsString();
                     int initialDelay = xmlFileReader.ReadElementContentAsInt();
                     int health = xmlFileReader.ReadElementContentAsInt();
+                    int numberOfEnemies = xmlFileReader.ReadElementContentAsInt();
                     int delayInbetweenEnemies = xmlFileReader.ReadElementContentAsInt();
-                    int path = xmlFileReader.ReadElementContentAsInt();
-                    string path2 = xmlFileReader.ReadElementContentAsString();
-                    waves.Add(new Wave(path2, type, health, delayInbetweenEnemies, num, path, initialDelay, waveSet));
+                    string path = xmlFileReader.ReadElementContentAsString();
+                    waves.Add(new Wave(path, type, health, numberOfEnemies, waveNumber, delayInbetweenEnemies, initialDelay, waveSet));
                     xmlFileReader.Read();
                 }
                 else if (xmlFileReader.Name == "Level")
