@@ -152,7 +152,7 @@ namespace Spoids
                     chargeTimer -= 25;
 
                     // Spawned 15 units out along the barrel, spreading a quarter turn either side.
-                    ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_CHARGE, new Vector2(baseTile.Center().X + 15 * (float)XnaUtility.cos(angle), baseTile.Center().Y + 15 * (float)XnaUtility.sin(angle)), angle - 0.7853982f, angle + 0.7853982f);
+                    ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_CHARGE, new Vector2(baseTile.Center().X + 15 * XnaUtility.cos(angle), baseTile.Center().Y + 15 * XnaUtility.sin(angle)), angle - 0.7853982f, angle + 0.7853982f);
                     numCharged++;
                 }
             }
@@ -160,7 +160,7 @@ namespace Spoids
 
         public override void draw()
         {
-            Vector2 recoilOff = new Vector2(recoilOffset * (float)XnaUtility.cos(angle), recoilOffset * (float)XnaUtility.sin(angle));
+            Vector2 recoilOff = new Vector2(recoilOffset * XnaUtility.cos(angle), recoilOffset * XnaUtility.sin(angle));
 
             Color c = Color.White * towerAlpha;
             Image.drawCenteredPreSized(towerBaseImage, center, baseSize, false, 0f, c);
@@ -170,7 +170,7 @@ namespace Spoids
 
 
 
-            Vector2 phat = new Vector2(center.X + 13f * (float)XnaUtility.cos(angle), center.Y + 13f * (float)XnaUtility.sin(angle));
+            Vector2 phat = new Vector2(center.X + 13f * XnaUtility.cos(angle), center.Y + 13f * XnaUtility.sin(angle));
 
             if (muzzleFlashAlpha > 0f)
             {
@@ -194,7 +194,7 @@ namespace Spoids
             // straight at the focus even if turning is not quite done.
             float shootingAngle = XnaUtility.calcAngle(ref this.baseTile.center, ref focus.position);
             BeamCannonBullet b = (BeamCannonBullet)ObjectPool.getObject(typeof(BeamCannonBullet));
-            b.init(this, focus, enemies, new Vector2(baseTile.Center().X + 13 * (float)XnaUtility.cos(shootingAngle), baseTile.Center().Y + 13 * (float)XnaUtility.sin(shootingAngle)), new Vector2(baseTile.Center().X + range * (float)XnaUtility.cos(shootingAngle), baseTile.Center().Y + range * (float)XnaUtility.sin(shootingAngle)), range, inverseRange, shootingAngle, damage, level);
+            b.init(this, focus, enemies, new Vector2(baseTile.Center().X + 13 * XnaUtility.cos(shootingAngle), baseTile.Center().Y + 13 * XnaUtility.sin(shootingAngle)), new Vector2(baseTile.Center().X + range * XnaUtility.cos(shootingAngle), baseTile.Center().Y + range * XnaUtility.sin(shootingAngle)), range, inverseRange, shootingAngle, damage, level);
             lock (ThreadLocks.bulletsLock)
             {
                 // Shared with other threads; the lock keeps the count increment and the slot write
@@ -207,7 +207,7 @@ namespace Spoids
             chargeTimer = 0;
             numCharged = 0;
 
-            ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_SHOT, new Vector2(baseTile.Center().X + 14 * (float)XnaUtility.cos(shootingAngle), baseTile.Center().Y + 14 * (float)XnaUtility.sin(shootingAngle)), shootingAngle - .3926991f, shootingAngle + .3926991f);
+            ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_SHOT, new Vector2(baseTile.Center().X + 14 * XnaUtility.cos(shootingAngle), baseTile.Center().Y + 14 * XnaUtility.sin(shootingAngle)), shootingAngle - .3926991f, shootingAngle + .3926991f);
 
             // Only a flag; the sound is played once per frame by handleAudioCuing so several
             // cannons firing together give one cue.

@@ -116,8 +116,8 @@ namespace Spoids
             recoilingBack = false;
             rotationSpeed = 0.1f;
             angle = PI_OVER_TWO;
-            cosAngle = (float)XnaUtility.cos(angle);
-            sinAngle = (float)XnaUtility.sin(angle);
+            cosAngle = XnaUtility.cos(angle);
+            sinAngle = XnaUtility.sin(angle);
 
             lockOnEnemy = Player.defaultMachineGunLockingPreference;
             priority = Player.defaultMachineGunPriority;
@@ -168,8 +168,8 @@ namespace Spoids
             base.update(milliseconds);
             if (oldAngle != angle)
             {
-                cosAngle = (float)XnaUtility.cos(angle);
-                sinAngle = (float)XnaUtility.sin(angle);
+                cosAngle = XnaUtility.cos(angle);
+                sinAngle = XnaUtility.sin(angle);
             }
 
             if (recoilingBack)

@@ -127,8 +127,8 @@ namespace Spoids{
 			reachedEnd = false;
 			distanceFromEnd = path.totalDistance;
 			moveAngle = XnaUtility.calcAngle(ref position, ref nodeToTravelTo.center);
-			moveCos = (float)XnaUtility.cos(moveAngle);
-			moveSin = (float)XnaUtility.sin(moveAngle);
+			moveCos = XnaUtility.cos(moveAngle);
+			moveSin = XnaUtility.sin(moveAngle);
 		}
 		
 		/// <summary>
@@ -201,12 +201,12 @@ namespace Spoids{
 					}else if(moveAngle < 0){
 						moveAngle += TWO_PI;
 					}
-					moveCos = (float)XnaUtility.cos(moveAngle);
-					moveSin = (float)XnaUtility.sin(moveAngle);
+					moveCos = XnaUtility.cos(moveAngle);
+					moveSin = XnaUtility.sin(moveAngle);
 				}else if(difference != 0){
 					moveAngle = newAngle;
-					moveCos = (float)XnaUtility.cos(moveAngle);
-					moveSin = (float)XnaUtility.sin(moveAngle);
+					moveCos = XnaUtility.cos(moveAngle);
+					moveSin = XnaUtility.sin(moveAngle);
 				}
 			}
 		}
@@ -229,7 +229,7 @@ namespace Spoids{
 				}
 				destinationReached = true;
 			}else{
-				position += new Vector2((float)(dist*moveCos), (float)(dist*moveSin));
+				position += new Vector2(dist*moveCos, dist*moveSin);
 			}
 			
 			
@@ -237,18 +237,18 @@ namespace Spoids{
 				if(flying){
 					// Flyers curve toward the node, so progress is measured as how much closer
 					// they got rather than the full step length.
-					distanceFromEnd -= ((float)XnaUtility.sqrtApprox(squaredDistanceLeft) - XnaUtility.distanceBetween(ref position, ref nodeToTravelTo.center));
+					distanceFromEnd -= (XnaUtility.sqrtApprox(squaredDistanceLeft) - XnaUtility.distanceBetween(ref position, ref nodeToTravelTo.center));
 				}else{
 					distanceFromEnd -= dist;
 				}
 			}else{
-				distanceFromEnd -= (float)XnaUtility.sqrtApprox(squaredDistanceLeft);
+				distanceFromEnd -= XnaUtility.sqrtApprox(squaredDistanceLeft);
 				// Ground enemies turn instantly at each node; flyers turn gradually in
 				// handleNodeFacingRotation instead.
 				if(!flying && !reachedEnd){
 					moveAngle = XnaUtility.calcAngle(ref position, ref nodeToTravelTo.center);
-					moveCos = (float)XnaUtility.cos(moveAngle);
-					moveSin = (float)XnaUtility.sin(moveAngle);
+					moveCos = XnaUtility.cos(moveAngle);
+					moveSin = XnaUtility.sin(moveAngle);
 				}
 			}
 		}
@@ -398,8 +398,8 @@ namespace Spoids{
 			this.nodeToTravelTo = node;
 			this.distanceFromEnd = distanceToEnd;
 			this.moveAngle = movingAngle;
-			this.moveCos = (float)XnaUtility.cos(movingAngle);
-			this.moveSin = (float)XnaUtility.sin(movingAngle);
+			this.moveCos = XnaUtility.cos(movingAngle);
+			this.moveSin = XnaUtility.sin(movingAngle);
 		}
 		
 		// inline location functions

@@ -76,7 +76,7 @@ namespace Spoids
             }
             else
             {
-                position += new Vector2((float)(speed * XnaUtility.cos(moveAngle)), (float)(speed * XnaUtility.sin(moveAngle)));
+                position += new Vector2(speed * XnaUtility.cos(moveAngle), speed * XnaUtility.sin(moveAngle));
             }
             // yVel starts at 9.8 and drops 9.8 per second, so it reaches 0 after 1 s (half the
             // flight) and about -9.8 on arrival. Size grows while yVel is positive and then

@@ -354,7 +354,7 @@ namespace Spoids
                     {
                         // Advances the enemy along the segment direction for the part of the shot
                         // time left after it reaches the segment start.
-                        Vector2 futureEnemyPosition = enemyPosition + new Vector2((float)XnaUtility.cos(angle) * e.getCurrentSpeed() * (distanceToTurret - timeToPrevNode), (float)XnaUtility.sin(angle) * e.getCurrentSpeed() * (distanceToTurret - timeToPrevNode));
+                        Vector2 futureEnemyPosition = enemyPosition + new Vector2(XnaUtility.cos(angle) * e.getCurrentSpeed() * (distanceToTurret - timeToPrevNode), XnaUtility.sin(angle) * e.getCurrentSpeed() * (distanceToTurret - timeToPrevNode));
 
                         // The node itself is used as the aim point if the predicted position lies
                         // inside the splash radius shrunk by this shot's random error.
@@ -406,7 +406,7 @@ namespace Spoids
             float timeToMiddle = (previousTravelDistance + XnaUtility.distanceBetween(ref start, ref middle)) / e.getCurrentSpeed();
 
             float angle = XnaUtility.calcAngle(ref start, ref end);
-            Vector2 enemyPositionAtPrevTimeToMiddle = start + new Vector2((float)XnaUtility.cos(angle) * e.getCurrentSpeed() * (distanceToTower - timeToPrevNode), (float)XnaUtility.sin(angle) * e.getCurrentSpeed() * (distanceToTower - timeToPrevNode));
+            Vector2 enemyPositionAtPrevTimeToMiddle = start + new Vector2(XnaUtility.cos(angle) * e.getCurrentSpeed() * (distanceToTower - timeToPrevNode), XnaUtility.sin(angle) * e.getCurrentSpeed() * (distanceToTower - timeToPrevNode));
 
             float newAngle = XnaUtility.calcAngle(ref enemyPositionAtPrevTimeToMiddle, ref end);
 

@@ -117,7 +117,7 @@ namespace Spoids
             if (growing)
             {
                 // Wing width moves 3 units per update between 2 and size.
-                width = (float)Math.Min(width + 3, size);
+                width = Math.Min(width + 3, size);
                 if (width >= size)
                 {
                     growing = false;
@@ -125,7 +125,7 @@ namespace Spoids
             }
             else
             {
-                width = (float)Math.Max(width - 3, 2);
+                width = Math.Max(width - 3, 2);
                 if (width <= 2)
                 {
                     growing = true;
@@ -133,7 +133,7 @@ namespace Spoids
             }
 
             // Fades in over about 45 updates (1 / 0.0225 ≈ 44.4).
-            onAlpha = (float)Math.Min(onAlpha + 0.0225f, 1);
+            onAlpha = Math.Min(onAlpha + 0.0225f, 1);
             //some code to allow effects
             trailTimer += miliseconds;
             if (trailTimer >= 128)

@@ -83,8 +83,8 @@ namespace Spoids
             // Cos and sin are cached and only recomputed when the heading changes.
             if (moveAngle != oldMoveAngle)
             {
-                cosAngle = (float)XnaUtility.cos(moveAngle);
-                sinAngle = (float)XnaUtility.sin(moveAngle);
+                cosAngle = XnaUtility.cos(moveAngle);
+                sinAngle = XnaUtility.sin(moveAngle);
             }
 
             //some code to allow effects

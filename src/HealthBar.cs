@@ -88,14 +88,14 @@ namespace Spoids
             if (newHealth != currentHealth)
             {
                 currentHealth = newHealth;
-                healthPercentage = currentHealth * (float)inverseMaxHealth;
+                healthPercentage = currentHealth * inverseMaxHealth;
                 healthBarSize = healthBarFullSize * healthPercentage;
             }
 
             if (newShields != currentShields)
             {
                 currentShields = newShields;
-                shieldsPercentage = currentShields * (float)inverseMaxShields;
+                shieldsPercentage = currentShields * inverseMaxShields;
                 shieldsBarSize = healthBarFullSize * shieldsPercentage;
             }
         }

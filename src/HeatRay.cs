@@ -219,8 +219,8 @@ namespace Spoids
             // argument grows with heat: level 1 at timer 0 gives 0, level 5 at timer 400 gives
             // 1.1.
             tempBullet.init(this, focus, enemies, bullets,
-                new Vector2(baseTile.Center().X + 13f * (float)XnaUtility.cos(tempAngle),
-                    baseTile.Center().Y + 13f * (float)XnaUtility.sin(tempAngle)),
+                new Vector2(baseTile.Center().X + 13f * XnaUtility.cos(tempAngle),
+                    baseTile.Center().Y + 13f * XnaUtility.sin(tempAngle)),
                 focus.position, currentDamage, level, (damageLevel - 1f) / 4f + ((float)damageTimer) / 1000f / 4f);
 
             lock (ThreadLocks.bulletsLock)
@@ -232,8 +232,8 @@ namespace Spoids
 
             if(playParticlesThisFrame)
                 ParticleEffectManager.doEffect(ParticleEffectType.HEAT_RAY_SHOT,
-                    new Vector2(baseTile.Center().X + 16f * (float)XnaUtility.cos(tempAngle),
-                    baseTile.Center().Y + 16f * (float)XnaUtility.sin(tempAngle)), 
+                    new Vector2(baseTile.Center().X + 16f * XnaUtility.cos(tempAngle),
+                    baseTile.Center().Y + 16f * XnaUtility.sin(tempAngle)), 
                     tempAngle - (float)Math.PI / 8, tempAngle + (float)Math.PI / 8);
 
             lock (ThreadLocks.heatRaySoundLock)

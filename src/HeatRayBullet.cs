@@ -44,8 +44,8 @@ namespace Spoids
         public override void update(int miliseconds)
         {
             end = target.position;
-            start = new Vector2(turretFiredFrom.center.X + 13f * (float)XnaUtility.cos(turretFiredFrom.angle),
-                                 turretFiredFrom.center.Y + 13f * (float)XnaUtility.sin(turretFiredFrom.angle));
+            start = new Vector2(turretFiredFrom.center.X + 13f * XnaUtility.cos(turretFiredFrom.angle),
+                                 turretFiredFrom.center.Y + 13f * XnaUtility.sin(turretFiredFrom.angle));
             center.X = (start.X + end.X) * 0.5f;
             center.Y = (start.Y + end.Y) * 0.5f;
 

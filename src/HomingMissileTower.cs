@@ -110,8 +110,8 @@ namespace Spoids
 			rightRecoilingBack = false;
 			rightRecoilOffset = 0.0f;
 			angle = PI_OVER_TWO;
-			cosAngle = (float)XnaUtility.cos(angle);
-			sinAngle = (float)XnaUtility.sin(angle);
+			cosAngle = XnaUtility.cos(angle);
+			sinAngle = XnaUtility.sin(angle);
 
 			lockOnEnemy = Player.defaultMissileTurretLockingPreference;
 
@@ -137,8 +137,8 @@ namespace Spoids
 
 			if (lastAngle != angle)
 			{
-				cosAngle = (float)XnaUtility.cos(angle);
-				sinAngle = (float)XnaUtility.sin(angle);
+				cosAngle = XnaUtility.cos(angle);
+				sinAngle = XnaUtility.sin(angle);
 			}
 
 			// Each part moves back until it reaches its limit and then returns toward zero on

@@ -74,8 +74,8 @@ namespace Spoids
             {
                 alpha = 0f;
             }
-            cosAngle = (float)XnaUtility.cos(angle);
-            sinAngle = (float)XnaUtility.sin(angle);
+            cosAngle = XnaUtility.cos(angle);
+            sinAngle = XnaUtility.sin(angle);
         }
 
         public bool isDead()

@@ -181,14 +181,14 @@ namespace Spoids
                     // empty.
                     int angleRange = Math.Max(1, (int)((maxAngle - minAngle) * 1000f));
                     int speedRange = Math.Max(1, (int)((pI.maxSpeed - pI.minSpeed) * 1000f));
-                    float angle = ((r[threadNum].Next(angleRange) + minAngle * 1000f) * .001f), speed = (float)((r[threadNum].Next(speedRange) + pI.minSpeed * 1000f) * .001f);
+                    float angle = ((r[threadNum].Next(angleRange) + minAngle * 1000f) * .001f), speed = ((r[threadNum].Next(speedRange) + pI.minSpeed * 1000f) * .001f);
                     if (!reverseEffect)
                         p.init(pI.image, ref location, ref pI.start, ref pI.end, ref pI.size, speed, acceleration, maxDist, angle, drawAngleChangeSpeed, reverseEffect, speedScale);
                     else
                     {
                         // In reverse mode each particle starts on the outer edge at maxDist and
                         // heads back inward, at the angle plus or minus π.
-                        Vector2 loc = new Vector2(location.X + (float)XnaUtility.cos(angle) * maxDist, location.Y + (float)XnaUtility.sin(angle) * maxDist);
+                        Vector2 loc = new Vector2(location.X + XnaUtility.cos(angle) * maxDist, location.Y + XnaUtility.sin(angle) * maxDist);
                         p.init(pI.image, ref loc, ref pI.start, ref pI.end, ref pI.size, speed, acceleration, maxDist, angle - (float)Math.PI, drawAngleChangeSpeed, reverseEffect, speedScale);
                     }
                     particles[particleCount++] = p;
