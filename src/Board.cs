@@ -469,9 +469,8 @@ namespace Spoids
             Color entrances, exits;
 
             // Want to fade path ends
-            Color tmp = Color.LimeGreen;
             // Colors are scaled by the pulsing brightness so the path ends fade in step with it.
-            entrances = new Color(tmp.ToVector3() * pathBorderBrightness);
+            entrances = new Color(Color.LimeGreen.ToVector3() * pathBorderBrightness);
             exits = new Color(Color.Red.ToVector3() * pathBorderBrightness);
 
             foreach (Tile t in this.entranceTiles)

@@ -35,8 +35,7 @@ namespace Spoids
             {
                 if (target != null && target.getHealth() > 0)
                 {
-                    int dam = damage;
-                    target.subtractHealth(dam);
+                    target.subtractHealth(damage);
                     // A kill is counted only when this hit brings health to 0 or below.
                     // turretFiredFrom must then be non-null.
                     if (target.getHealth() <= 0)
