@@ -12,7 +12,7 @@ namespace Spoids
         private static ImageInfo towerTopImage;
         private static ImageInfo towerBaseImage;
 
-        private static float PI_OVER_TWO = 1.5707964f;
+        private static float PI_OVER_TWO = MathHelper.PiOver2;
         private static float recoilDistance = 4f;
         private static float recoilTime = 150f;
         /// <summary>
@@ -152,7 +152,7 @@ namespace Spoids
                     chargeTimer -= 25;
 
                     // Spawned 15 units out along the barrel, spreading a quarter turn either side.
-                    ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_CHARGE, new Vector2(baseTile.Center().X + 15 * XnaUtility.cos(angle), baseTile.Center().Y + 15 * XnaUtility.sin(angle)), angle - 0.7853982f, angle + 0.7853982f);
+                    ParticleEffectManager.doEffect(ParticleEffectType.BEAM_CANNON_CHARGE, new Vector2(baseTile.Center().X + 15 * XnaUtility.cos(angle), baseTile.Center().Y + 15 * XnaUtility.sin(angle)), angle - MathHelper.PiOver4, angle + MathHelper.PiOver4);
                     numCharged++;
                 }
             }

@@ -72,7 +72,7 @@ namespace Spoids
 		{
 			this.offsetForFocus.X = -f.X;
 			this.offsetForFocus.Y = -f.Y;
-			this.angle = -a + 1.57079637f;
+			this.angle = -a + MathHelper.PiOver2;
 		}
 		/// <summary>
 		/// Fades 0.04 per call, so a full fade in or out takes 25 updates.

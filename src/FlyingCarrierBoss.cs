@@ -187,8 +187,8 @@ namespace Spoids
 
                         numReleased++;
                         timeSinceLastEnemyCreate = 0;
-                        // 6.2831855 is 2π, so the deploy burst spreads in every direction.
-                        ParticleEffectManager.doEffect(ParticleEffectType.CARRIER_DEPLOY, new Vector2(position.X, position.Y), 0, 6.2831855f);
+                        // The deploy burst spreads in every direction.
+                        ParticleEffectManager.doEffect(ParticleEffectType.CARRIER_DEPLOY, new Vector2(position.X, position.Y), 0, MathHelper.TwoPi);
                     }
 
                     // After five releases all three timers reset, so the next set starts with

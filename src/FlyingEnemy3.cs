@@ -99,7 +99,7 @@ internal class FlyingEnemy3 : Enemy
             Vector2 offset = new Vector2(this.moveCos * 2f, this.moveSin * 2f);
             // The trail is emitted behind the flyer, in a cone of plus or minus 30 degrees around
             // the reverse of moveAngle.
-            ParticleEffectManager.doEffect(ParticleEffectType.JET_TRAIL, new Vector2(this.position.X - offset.X, this.position.Y - offset.Y), this.moveAngle - 3.14159274f - 0.5235988f, this.moveAngle - 3.14159274f + 0.5235988f);
+            ParticleEffectManager.doEffect(ParticleEffectType.JET_TRAIL, new Vector2(this.position.X - offset.X, this.position.Y - offset.Y), this.moveAngle - MathHelper.Pi - 0.5235988f, this.moveAngle - MathHelper.Pi + 0.5235988f);
             this.trailTimer -= 64f;
         }
     }
@@ -116,11 +116,11 @@ internal class FlyingEnemy3 : Enemy
 	{
 		// The shadow uses black at half of dieingAlpha and the same shape as the body.
 		Color c = Color.Black * (this.dieingAlpha * 0.5f);
-		Image.drawCentered(this.enemyImage, new Vector2(this.position.X + 8f, this.position.Y - 8f), new Vector2(this.size, this.size), this.angle - 1.57079637f, c);
-		Image.drawCentered(FlyingEnemy3.bodyImage, new Vector2(this.position.X + 8f, this.position.Y - 8f), new Vector2(this.width, this.size), this.angle - 1.57079637f, c);
+		Image.drawCentered(this.enemyImage, new Vector2(this.position.X + 8f, this.position.Y - 8f), new Vector2(this.size, this.size), this.angle - MathHelper.PiOver2, c);
+		Image.drawCentered(FlyingEnemy3.bodyImage, new Vector2(this.position.X + 8f, this.position.Y - 8f), new Vector2(this.width, this.size), this.angle - MathHelper.PiOver2, c);
 		c = this.color * this.dieingAlpha;
-		Image.drawCentered(this.enemyImage, this.position, new Vector2(this.size, this.size), this.angle - 1.57079637f, c);
-		Image.drawCentered(FlyingEnemy3.bodyImage, this.position, new Vector2(this.width, this.size), this.angle - 1.57079637f, c);
+		Image.drawCentered(this.enemyImage, this.position, new Vector2(this.size, this.size), this.angle - MathHelper.PiOver2, c);
+		Image.drawCentered(FlyingEnemy3.bodyImage, this.position, new Vector2(this.width, this.size), this.angle - MathHelper.PiOver2, c);
 	}
 }
 }

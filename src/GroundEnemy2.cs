@@ -99,8 +99,8 @@ internal class GroundEnemy2 : Enemy
 	{
 		// The body is drawn in plain white under the flashing centre image, and both are rotated
 		// by -pi/2 to match the sprite art.
-		Image.drawCenteredPreSized(GroundEnemy2.rockerImage, this.position, GroundEnemy2.drawSize, false, this.angle - 1.57079637f, Color.White * this.dieingAlpha);
-		Image.drawCenteredPreSized(this.enemyImage, this.position, GroundEnemy2.drawSize, false, this.angle - 1.57079637f, this.color * this.dieingAlpha);
+		Image.drawCenteredPreSized(GroundEnemy2.rockerImage, this.position, GroundEnemy2.drawSize, false, this.angle - MathHelper.PiOver2, Color.White * this.dieingAlpha);
+		Image.drawCenteredPreSized(this.enemyImage, this.position, GroundEnemy2.drawSize, false, this.angle - MathHelper.PiOver2, this.color * this.dieingAlpha);
     }
 }
 }

@@ -46,7 +46,7 @@ namespace Spoids
 		private float leftMuzzleFlashAlpha;
 		private float rightMuzzleFlashAlpha;
 
-		private static float PI_OVER_TWO = 1.5707963267948966192313216916398f;
+		private static float PI_OVER_TWO = MathHelper.PiOver2;
 
 		private bool leftTurret;
 
