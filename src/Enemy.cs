@@ -260,12 +260,11 @@ namespace Spoids{
 				angle = moveAngle;
 			}else{
 				angle += rotationSpeed * speedPercentage;
-				// 2*PI_OVER_2*2 is 2π, so the spin angle wraps to stay within 0..2π in both
-				// directions.
-				if(angle > 2*PI_OVER_2*2){
-					angle -= 2*PI_OVER_2*2;
+				// The spin angle wraps to stay within 0..2π in both directions.
+				if(angle > MathHelper.TwoPi){
+					angle -= MathHelper.TwoPi;
 				}else if(angle < 0){
-					angle += 2*PI_OVER_2*2;
+					angle += MathHelper.TwoPi;
 				}
 			}
 		}
