@@ -160,7 +160,7 @@ namespace Spoids
 
         public override void draw()
         {
-            Image.drawCentered(drawnImage, this.center, new Vector2(10, laserLength), this.laserAngle + MathHelper.PiOver2, Color.White * alpha);
+            Image.drawCentered(drawnImage, this.center, new Vector2(laserThickness, laserLength), this.laserAngle + MathHelper.PiOver2, Color.White * alpha);
         }
     }
 }
