@@ -170,11 +170,11 @@ namespace Spoids
 
 
 
-            Vector2 phat = new Vector2(center.X + 13f * XnaUtility.cos(angle), center.Y + 13f * XnaUtility.sin(angle));
+            Vector2 muzzleFlashPos = new Vector2(center.X + 13f * XnaUtility.cos(angle), center.Y + 13f * XnaUtility.sin(angle));
 
             if (muzzleFlashAlpha > 0f)
             {
-                Image.drawCentered(muzzleFlashImage, phat, new Vector2(25f, 25f), angle - PI_OVER_TWO, c * muzzleFlashAlpha);
+                Image.drawCentered(muzzleFlashImage, muzzleFlashPos, new Vector2(25f, 25f), angle - PI_OVER_TWO, c * muzzleFlashAlpha);
             }
         }
 
