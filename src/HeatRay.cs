@@ -185,7 +185,7 @@ namespace Spoids
             Image.drawCenteredPreSized(towerBaseImage, center, baseSize, false, 0, color);
             // The tube tint runs from yellow towards red: level 5 gives 5/6 of the way, so pure
             // red is never reached.
-            Image.drawCenteredPreSized(towerTubeImage, center, tubeSize, false, angle - (float)Math.PI / 2, Color.Lerp(Color.Yellow, Color.Red, damageLevel / ((float)6)) * towerAlpha);
+            Image.drawCenteredPreSized(towerTubeImage, center, tubeSize, false, angle - (float)Math.PI / 2, Color.Lerp(Color.Yellow, Color.Red, damageLevel / 6f) * towerAlpha);
             if (shotThisFrame)
             {
                 Image.drawCenteredPreSized(towerTopImages[damageLevel], center, topSize, false, angle - (float)Math.PI / 2, color);
