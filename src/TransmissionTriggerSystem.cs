@@ -36,11 +36,11 @@ namespace Spoids
 
                 Stream s = new FileStream(sb.ToString(), FileMode.Open, FileAccess.Read);
                 BinaryReader br = new BinaryReader(s);
-                byte[] stuff = DataProtection.DecryptBytes(br.ReadBytes((int)br.BaseStream.Length), "<content-password>", "<content-salt>");
+                byte[] data = DataProtection.DecryptBytes(br.ReadBytes((int)br.BaseStream.Length), "<content-password>", "<content-salt>");
                 br.Close();
                 s.Close();
 
-                s = new MemoryStream(stuff, 0, stuff.Length);
+                s = new MemoryStream(data, 0, data.Length);
 
                 XmlSerializer xs = new XmlSerializer(typeof(List<TransmissionTrigger>));
                 triggers.Add((List<TransmissionTrigger>)xs.Deserialize(s));

@@ -317,18 +317,18 @@ namespace Spoids
                 // enemyReleaseTime. At most one enemy per entry is released per update.
                 if (numReleasedPerWave[i] == 0)
                 {
-                    Wave stuff = wavesForCurrentWave[i];
+                    Wave wave = wavesForCurrentWave[i];
 
                     release = false;
-                    if (timersForWave[i] >= stuff.timeBeforeRelease)
+                    if (timersForWave[i] >= wave.timeBeforeRelease)
                     {
                         numReleasedPerWave[i]++;
                         // The overshoot is kept rather than zeroed. A timer of 1030 with a 1000
                         // wait leaves 30 toward the next release.
-                        timersForWave[i] -= stuff.timeBeforeRelease;
+                        timersForWave[i] -= wave.timeBeforeRelease;
                         levelOverTimeFromPreviousWave = timersForWave[i];
 
-                        Enemy enemy = getNewEnemy(stuff.enemyType, stuff.waveNumber + (cycleNumForWave[i] * maxWave), paths[stuff.path]);
+                        Enemy enemy = getNewEnemy(wave.enemyType, wave.waveNumber + (cycleNumForWave[i] * maxWave), paths[wave.path]);
 
                         int front = 0;
                         // enemies is used as a ring. Fliers are added after enemiesEnd and ground
@@ -360,16 +360,16 @@ namespace Spoids
                 }
                 else if (numReleasedPerWave[i] < wavesForCurrentWave[i].numberOfEnemies)
                 {
-                    Wave stuff = wavesForCurrentWave[i];
+                    Wave wave = wavesForCurrentWave[i];
 
                     release = false;
-                    if (timersForWave[i] >= stuff.enemyReleaseTime)
+                    if (timersForWave[i] >= wave.enemyReleaseTime)
                     {
                         numReleasedPerWave[i]++;
-                        timersForWave[i] -= stuff.enemyReleaseTime;
+                        timersForWave[i] -= wave.enemyReleaseTime;
                         levelOverTimeFromPreviousWave = timersForWave[i];
 
-                        Enemy enemy = getNewEnemy(stuff.enemyType, stuff.waveNumber + (cycleNumForWave[i] * maxWave), paths[stuff.path]);
+                        Enemy enemy = getNewEnemy(wave.enemyType, wave.waveNumber + (cycleNumForWave[i] * maxWave), paths[wave.path]);
 
                         int front = 0;
                         if (enemy.flying)
