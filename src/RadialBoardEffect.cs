@@ -33,7 +33,7 @@ namespace Spoids
             ProcessTileSets();
 
             BoardEffectStage e = (BoardEffectStage)ObjectPool.getObject(typeof(BoardEffectStage));
-            // The last argument appears to be the trigger point that starts the next ring.
+            // The last argument is the trigger alpha that starts the next ring.
             e.init(currentStage++, 0, 0.5F, 0F, 0.2F);
             effectStages.Add(e);
         }
