@@ -2,15 +2,13 @@ namespace Spoids
 {
     /// <summary>
     /// defines the different types of particle effects, so that we can differentiate in the particle effect manager
+    /// The values are consecutive from 0, with enemy explosions first, then trails, tower
+    /// shots, tower effects and menu effects.
     /// </summary>
     enum ParticleEffectType : int
     {
         //enemy explosions
         SPINNER_EXPLOSION = 0,
-        /// <summary>
-        /// The values are consecutive from 0, with enemy explosions first, then trails, tower
-        /// shots, tower effects and menu effects.
-        /// </summary>
         ROCKER_EXPLOSION = 1,
         BRUISER_EXPLOSION = 2,
         FADER_EXPLOSION = 3,
